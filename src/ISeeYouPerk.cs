@@ -1,0 +1,79 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+[CreateAssetMenu(fileName = "ISeeYou", menuName = "Perks/Maniac/I See You")]
+public class ISeeYouPerk : PassivePerk
+{
+    [SerializeField]
+    private float Radius = 10;
+    bool mode;
+
+    List<XRayObject> list;
+
+    Transform maniac;
+
+    public override float PassiveTime
+    {
+        get{ return -1; }
+    }
+
+    public override float PassiveCooldownTime
+    {
+        get{ return 0; }
+    }
+
+    public override bool PassiveCondition
+    {
+        get { return mode; }
+    }
+
+    protected override void BeginPassiveAction()
+    {
+    }
+
+    protected override void EndPassiveAction()
+    {
+    }
+
+    protected override void Init()
+    {
+        HealableObject.OnBeginHeal += XRayOn;
+        HealableObject.OnEndHeal += XRayOff;
+        HealSelfObject.OnBeginHeal += XRayOn;
+        HealSelfObject.OnEndHeal += XRayOff;
+        maniac = User.Mine.transform;
+        list = new List<XRayObject>();
+    }
+
+    protected override void PassiveAction()
+    {
+
+        foreach (XRayObject obj in list)
+        {
+            if (Vector3.Distance(obj.transform.position, maniac.position) < Radius && !obj.IsActivate)
+                obj.Activate();
+            else if (Vector3.Distance(obj.transform.position, maniac.position) > Radius && obj.IsActivate)
+                obj.Deactivate();
+        }
+    }
+
+    void XRayOn(Survivor sur1, Survivor sur2)
+    {
+        list.Add(sur1.GetComponent<XRayObject>());
+        list.Add(sur2.GetComponent<XRayObject>());
+    }
+    void XRayOn(Survivor sur)
+    {
+        list.Add(sur.GetComponent<XRayObject>());
+    }
+    void XRayOff(Survivor sur1, Survivor sur2)
+    {
+        list.Remove(sur1.GetComponent<XRayObject>());
+        list.Remove(sur2.GetComponent<XRayObject>());
+    }
+    void XRayOff(Survivor sur)
+    {
+        list.Remove(sur.GetComponent<XRayObject>());
+    }
+
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+[CreateAssetMenuAttribute(fileName = "Leader", menuName = "Perks/Survivor/Leader")]
+public class LeaderPerk : PassivePerk
+{
+    [SerializeField]
+    private float Bonus = 5f;
+
+    public override float PassiveTime { get { return -1; } }
+
+    public override float PassiveCooldownTime { get { return 0; } }
+
+    protected override void BeginPassiveAction()
+    {
+    }
+
+    protected override void EndPassiveAction()
+    {
+    }
+
+    protected override void Init()
+    {
+        GeneratorRepairObject repair;
+        var gallows = GameObject.FindGameObjectsWithTag("Genrator");
+        foreach (var item in gallows)
+        {
+            repair = item.GetComponent<ActivatableManager>().GetActivable<GeneratorRepairObject>();
+
+            float[] progresArr = repair.Bonuses;
+            for (int i = 1; i < progresArr.Length; ++i)
+            {
+                progresArr[i] *= (1 + Bonus / 100);
+            }
+        }
+    }
+
+    protected override void PassiveAction()
+    {
+    }
+}
