@@ -1,6 +1,6 @@
 /*
- * Shows matchmaking progress. Enabling the window calls cameraMoving.SetPosition(1) and
- * Client.Connect. Each frame, Update shows the Photon connection state and region and picks a
+ * Shows matchmaking progress. Enabling the window calls cameraMoving.SetPosition(1), starts the
+ * loading ring and calls Client.Connect. Each frame, Update shows the Photon connection state and region and picks a
  * translated status message. Break abandons matchmaking and returns to PersonWindow.
  */
 using System.Collections;
@@ -33,6 +33,7 @@ public class ClientWindow : Window
     {        
         cameraMoving.SetPosition(1);
         TickText.gameObject.SetActive(false);
+        StartCoroutine("Connection");
         Client.Connect();
     }
 

@@ -116,7 +116,7 @@ public class FootprintController : Photon.MonoBehaviour
     }
 
     [PunRPC]
-    void SetShadowTime(float value)
+    internal void SetShadowTime(float value)
     {
         ShadowTime = value;
     }

@@ -59,7 +59,7 @@ public class LastManStandingPerk : PassivePerk
             }
         }
 
-        var gallows = GameObject.FindGameObjectsWithTag("Gallows");
+        var gallows = GameObject.FindGameObjectsWithTag("DoorLever");
         foreach (var item in gallows)
         {
             doorLever = item.GetComponent<ActivatableManager>().GetActivable<DoorLeverObject>();

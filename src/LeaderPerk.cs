@@ -21,7 +21,7 @@ public class LeaderPerk : PassivePerk
     protected override void Init()
     {
         GeneratorRepairObject repair;
-        var gallows = GameObject.FindGameObjectsWithTag("Genrator");
+        var gallows = GameObject.FindGameObjectsWithTag("Generator");
         foreach (var item in gallows)
         {
             repair = item.GetComponent<ActivatableManager>().GetActivable<GeneratorRepairObject>();

@@ -32,9 +32,46 @@ public class PhotonMineAnimatorView : Photon.MonoBehaviour
         public string Name;
     }
 
+    private Dictionary<string, object> m_SentValues = new Dictionary<string, object>();
+
     private void Awake()
     {
         m_animator = GetComponent<Animator>();
+    }
+
+    /// <summary>
+    /// The owner sends each listed parameter to the others when its value changes.
+    /// </summary>
+    private void Update()
+    {
+        if (!PhotonNetwork.inRoom || !photonView.isMine)
+        {
+            return;
+        }
+
+        foreach (var parameter in m_SynchronizeParameters)
+        {
+            object value;
+            switch (parameter.Type)
+            {
+                case ParameterType.Float:
+                    value = m_animator.GetFloat(parameter.Name);
+                    break;
+                case ParameterType.Int:
+                    value = m_animator.GetInteger(parameter.Name);
+                    break;
+                default:
+                    value = m_animator.GetBool(parameter.Name);
+                    break;
+            }
+
+            object sent;
+            if (!m_SentValues.TryGetValue(parameter.Name, out sent) || !sent.Equals(value))
+            {
+                m_SentValues[parameter.Name] = value;
+                photonView.RPC("SyncAnimation", PhotonTargets.Others, parameter.Name, value);
+            }
+        }
     }
 
     public void SetParameterSynchronized(string name, ParameterType type)

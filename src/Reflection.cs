@@ -1,6 +1,7 @@
 /*
- * Looks up a public method by name on an object's runtime type and invokes it, either at once with
- * arguments or later through a parameterless Action.
+ * Looks up a method by name on an object's runtime type and invokes it: at once with arguments
+ * (public or not, as ActivatableManager.InvokeRPC admits internal [PunRPC] methods), or later
+ * through a parameterless Action (public methods only).
  */
 using System;
 using UnityEngine;
@@ -18,7 +19,7 @@ public class Reflection
 
     public static void InvokeMetod(object Object, string MetodName, params object[] Params)
     {
-        Object.GetType().GetMethod(MetodName).Invoke(Object, Params);
+        Object.GetType().GetMethod(MetodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(Object, Params);
     }
 
 }

@@ -3,7 +3,6 @@ using Random = UnityEngine.Random;
 
 using UnityEngine;
 using UnityEngine.UI;
-using VacuumShaders.TerrainToMesh;
 using UnityEngine.SceneManagement;
 
 [RequireComponent(typeof(Collider))]

@@ -1,0 +1,105 @@
+// The start: builds the scenes on the engine stand-in and runs the frame loop on typed commands,
+// one a line (see README). Debug.Log lines go to the output.
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace GameHost
+{
+    public static class Program
+    {
+        const string Help = "Commands: frames N | click Name | key Name | release Name | mouse down|up | look DX | scene Name | show | quit";
+
+        public static int Main(string[] args)
+        {
+            Scenes.Start();
+            Console.WriteLine(Help);
+            Console.WriteLine("-- scene " + SceneManager.GetActiveScene().name + " --");
+            string line;
+            while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+            {
+                try { Run(line.Trim()); }
+                catch (Exception e) { Console.WriteLine("! " + e.Message); }
+            }
+            Console.WriteLine("Bye.");
+            return 0;
+        }
+
+        static void Run(string line)
+        {
+            if (line.Length == 0 || line.StartsWith("#")) return;
+            var parts = line.Split(new[] { ' ' }, 2);
+            string argument = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0].ToLowerInvariant())
+            {
+                case "frames": Frames(int.Parse(argument)); break;
+                case "click": Click(argument); break;
+                case "key": Input.SetKey(Key(argument), true); break;
+                case "release": Input.SetKey(Key(argument), false); break;
+                case "mouse": Input.SetKey(KeyCode.Mouse0, argument == "down"); break;
+                case "look": Input.Move(float.Parse(argument, CultureInfo.InvariantCulture), 0); break;
+                case "scene": SceneManager.LoadScene(argument); Frames(1); break;
+                case "show": Show(); break;
+                case "quit": Application.Quit(); break;
+                default: Console.WriteLine(Help); break;
+            }
+        }
+
+        static KeyCode Key(string name)
+        {
+            return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+        }
+
+        static void Frames(int count)
+        {
+            for (int i = 0; i < count && !Engine.QuitRequested; i++)
+            {
+                string scene = SceneManager.GetActiveScene().name;
+                Engine.Frame();
+                if (SceneManager.GetActiveScene().name != scene)
+                    Console.WriteLine("-- scene " + SceneManager.GetActiveScene().name + " --");
+            }
+        }
+
+        static void Click(string name)
+        {
+            var button = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Button>()).FirstOrDefault(b => b.gameObject.name == name);
+            if (button == null) Console.WriteLine("No button " + name + " on screen.");
+            else if (!button.interactable) Console.WriteLine(name + " is not interactable.");
+            else button.onClick.Invoke();
+        }
+
+        static void Show()
+        {
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Scene {0}, time {1:0.00}s", SceneManager.GetActiveScene().name, Time.time));
+            foreach (var root in Engine.Roots)
+            {
+                var texts = root.GetComponentsInChildren<Text>().Where(t => t.text.Length > 0 && t.gameObject.name != "Label")
+                    .Select(t => t.gameObject.name + ": " + t.text);
+                var fills = root.GetComponentsInChildren<Image>().Where(i => i.fillAmount < 1f)
+                    .Select(i => string.Format(CultureInfo.InvariantCulture, "{0} fill {1:0.00}", i.gameObject.name, i.fillAmount));
+                var buttons = root.GetComponentsInChildren<Button>().Select(b => "[" + b.gameObject.name + (b.interactable ? "" : " (off)") + "]");
+                var all = texts.Concat(fills).Concat(buttons).ToList();
+                if (all.Count > 0) Console.WriteLine("  " + root.name + ": " + string.Join(" | ", all));
+            }
+            ShowUser();
+        }
+
+        static void ShowUser()
+        {
+            if (SceneManager.GetActiveScene().name != "Game" || User.Mine == null) return;
+            var user = User.Mine;
+            var state = user is Survivor ? ((Survivor)user).State + string.Format(CultureInfo.InvariantCulture, ", HP {0:0}", ((Survivor)user).HP) : "maniac";
+            Console.WriteLine("  You: " + user.name + " at " + user.transform.position + ", " + state + ", run " + (MoveController.Mine.CanRun ? "on" : "off"));
+            var target = user.Activator.Target;
+            Console.WriteLine("  Near: " + (target != null ? target.Name + " (" + target.Manager.name + ")" : "nothing")
+                + (user.Activator.IsActivating ? ", activating " + user.Activator.Activating.Name : ""));
+            var generators = UnityEngine.Object.FindObjectsOfType<Generator>()
+                .Select(g => string.Format(CultureInfo.InvariantCulture, "{0} {1:0.0}/{2}", g.transform.position, g.Progress, g.FullProgress));
+            Console.WriteLine("  Generators: " + string.Join(", ", generators) + "; left " + RoleController.NeedGeneratorCount + "; prize " + CoinSystem.Prize);
+        }
+    }
+}

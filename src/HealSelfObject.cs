@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "HealSelfObject", menuName = "ActivateSystem/HealSelfObject")]
+public class HealSelfObject : ActivatableObject
+{
+    private Survivor survivor;
+    public static bool CanHealSelf;
+    public static event Action<Survivor> OnBeginHeal;
+    public static event Action<Survivor> OnEndHeal;
+
+    public override string Name
+    {
+        get
+        {
+            return "Лечить себя";
+        }
+    }
+
+    public override int Pririty
+    {
+        get
+        {
+            return 5;
+        }
+    }
+
+    [SerializeField]
+    Vector3[] positionsByActivate = new Vector3[] { };
+
+    public override Vector3[] PositionsByActivate
+    {
+        get
+        {
+            return positionsByActivate;
+        }
+    }
+
+    public override float FullProgress
+    {
+        get
+        {
+            return 10f;
+        }
+    }
+
+    public override float Progress { get; set; }
+
+    List<Type> checkValidatorTypes = new List<Type>() { typeof(SurvivorActivatorObject)};
+
+    protected override List<Type> CheckValidatorTypes
+    {
+        get
+        {
+            return checkValidatorTypes;
+        }
+    }
+
+    List<Type> _activatorTypes = new List<Type>() { typeof(SurvivorActivatorObject) };
+
+    public override List<Type> ActivatorTypes
+    {
+        get
+        {
+            return _activatorTypes;
+        }
+    }
+
+    public override float DefaultProgressRate
+    {
+        get
+        {
+            return 1;
+        }
+    }
+
+    public override bool HasProgressBar
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    protected override bool Checker
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    protected override float CheckTime
+    {
+        get
+        {
+            return 10f;
+        }
+    }
+
+    protected override float GoodCheckValue
+    {
+        get
+        {
+            return Progress * 0.05f;
+        }
+    }
+
+    protected override float NormalCheckValue
+    {
+        get
+        {
+            return 0;
+        }
+    }
+
+    protected override float FailCheckValue
+    {
+        get
+        {
+            return -Progress * 0.1f;
+        }
+    }
+
+    public override bool CanAcivate(IActivator user)
+    {
+        if (!(user is ActivatorObject) || (user as ActivatorObject).Manager.gameObject != survivor.gameObject)
+        {
+            return false;
+        }
+
+        return CanHealSelf && survivor.State == SurvivorState.Wounded;
+    }
+
+    public override void ResetItem()
+    {
+        Progress = 0;
+    }
+
+    public override void Init()
+    {
+        OnBeginHeal = null;
+        OnEndHeal = null;
+
+        base.Init();
+
+        survivor = Manager.GetComponent<Survivor>();
+
+        OnActivate += Help;
+        OnActivate += ResetItem;
+    }
+
+    private void Help()
+    {
+        if (survivor.State == SurvivorState.Wounded)
+        {
+            survivor.State = SurvivorState.Healthy;
+        }
+    }
+
+    protected override void BeginActivate(IActivator user)
+    {
+        user.animator.SetBool("Heal", true);
+
+        if (OnBeginHeal != null)
+        {
+            OnBeginHeal(survivor);
+        }
+    }
+
+    protected override void EndActivate(IActivator user)
+    {
+        user.animator.SetBool("Heal", false);
+
+        if (OnEndHeal != null)
+        {
+            OnEndHeal(survivor);
+        }
+    }
+}

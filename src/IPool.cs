@@ -1,0 +1,4 @@
+public interface IPool
+{
+    void DestroyAll();
+}

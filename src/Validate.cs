@@ -1,0 +1,9 @@
+/// <summary>
+/// Результат проверки навыка
+/// </summary>
+public enum Validate
+{
+    Good,
+    Normal,
+    Fail
+}
