@@ -81,8 +81,10 @@ namespace GameHost
                     .Select(t => t.gameObject.name + ": " + t.text);
                 var fills = root.GetComponentsInChildren<Image>().Where(i => i.fillAmount < 1f)
                     .Select(i => string.Format(CultureInfo.InvariantCulture, "{0} fill {1:0.00}", i.gameObject.name, i.fillAmount));
+                var turns = root.GetComponentsInChildren<Transform>().Where(i => i != root.transform && i.localRotation.z != 0f)
+                    .Select(i => string.Format(CultureInfo.InvariantCulture, "{0} turn {1:0.00}", i.gameObject.name, (360f - i.localRotation.eulerAngles.z) % 360f / 360f));
                 var buttons = root.GetComponentsInChildren<Button>().Select(b => "[" + b.gameObject.name + (b.interactable ? "" : " (off)") + "]");
-                var all = texts.Concat(fills).Concat(buttons).ToList();
+                var all = texts.Concat(fills).Concat(turns).Concat(buttons).ToList();
                 if (all.Count > 0) Console.WriteLine("  " + root.name + ": " + string.Join(" | ", all));
             }
             ShowUser();

@@ -103,12 +103,12 @@ public static class World
     }
 
     /// <summary>Loads the Game scene offline with the given person (as if chosen on the person screen).</summary>
-    public static void ToGame(PersonInfo person)
+    public static void ToGame(bool maniac = false)
     {
         Start();
         Until(() => Scene == "Main");
-        GameAssets.UserInfo.Person = person;
-        GameAssets.UserInfo.ManiacMod = person.Name == GameAssets.Maniacs[0].Name;
+        GameAssets.UserInfo.Person = maniac ? GameAssets.Maniacs[0] : GameAssets.Survivors[0];
+        GameAssets.UserInfo.ManiacMod = maniac;
         SceneManager.LoadScene("Game");
         Until(() => Scene == "Game");
         Frames(2);
