@@ -91,9 +91,12 @@ public static class World
         button.onClick.Invoke();
     }
 
+    /// <summary>The active text named name ("Parent/Name" for one under a named parent), or null.</summary>
     public static string Text(string name)
     {
-        var text = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Text>()).FirstOrDefault(t => t.gameObject.name == name);
+        var parts = name.Split('/');
+        var text = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Text>()).FirstOrDefault(t => t.gameObject.name == parts[parts.Length - 1]
+            && (parts.Length == 1 || t.transform.parent.gameObject.name == parts[0]));
         return text == null ? null : text.text;
     }
 
