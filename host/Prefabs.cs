@@ -88,14 +88,13 @@ namespace GameHost
             go.AddComponent<XRayObject>().Set("layer", (LayerMask)(1 << layer));
         }
 
-        /// <summary>What both sides' users share: reach trigger, controller, animator, view, sound, cameras.</summary>
+        /// <summary>What both sides' users share: the controller (its one collider, which User makes the
+        /// reach trigger), animator, view, sound, cameras.</summary>
         static void UserBase(GameObject go, float reach)
         {
-            var trigger = go.AddComponent<BoxCollider>();
-            trigger.size = new Vector3(reach, 2, reach);
-            trigger.center = new Vector3(0, 1, 0);
             var controller = go.AddComponent<CharacterController>();
             controller.center = new Vector3(0, 1, 0);
+            controller.radius = reach / 2;
             var animator = go.AddComponent<Animator>();
             animator.SetFloat("Footstep", 1);
             animator.AddEvent("Walk", "Step", 0.4f, true);
@@ -112,7 +111,7 @@ namespace GameHost
 
         static void Survivor(GameObject go, Footprint footprint)
         {
-            UserBase(go, 2f);
+            UserBase(go, 1.2f);
             go.GetComponent<Animator>().AddEvent("Throw", "Throw", 0.3f, false);
             var survivor = go.AddComponent<Survivor>();
             survivor.Set("Handle", Inspector.Child(go, "Handle", new Vector3(0.3f, 1.5f, 0.3f)).transform);

@@ -100,6 +100,15 @@ public static class World
         return text == null ? null : text.text;
     }
 
+    /// <summary>The component on the descendant at path ("Child/Grandchild") of root.</summary>
+    public static T Child<T>(GameObject root, string path)
+    {
+        var current = root.transform;
+        foreach (var name in path.Split('/'))
+            current = Enumerable.Range(0, current.childCount).Select(current.GetChild).First(c => c.gameObject.name == name);
+        return current.GetComponent<T>();
+    }
+
     public static T Find<T>() where T : UnityEngine.Object
     {
         return UnityEngine.Object.FindObjectOfType<T>();
@@ -114,6 +123,19 @@ public static class World
         GameAssets.UserInfo.ManiacMod = maniac;
         SceneManager.LoadScene("Game");
         Until(() => Scene == "Game");
+        Frames(2);
+    }
+
+    /// <summary>Plays through matchmaking (a one-seat room) into the Game scene as the first survivor.</summary>
+    public static void ToRoomGame()
+    {
+        ToMain();
+        Frames(1);
+        Click("Next");
+        Click("Survival");
+        Click("Play");
+        Until(() => Scene == "Game", 1000);
+        Until(() => User.Mine != null && Find<PhotonLoader>() == null, 100);
         Frames(2);
     }
 

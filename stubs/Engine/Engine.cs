@@ -243,16 +243,24 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
+        /// <summary>Every component in the tree gets OnDestroy while its siblings still exist; then all go.</summary>
         static void DestroyTree(GameObject go)
         {
-            foreach (var child in go.transform.children.ToList()) DestroyTree(child.owner);
-            foreach (var c in go.components.ToList())
-            {
+            var tree = new List<GameObject>();
+            Action<GameObject> collect = null;
+            collect = o => { tree.Add(o); foreach (var child in o.transform.children) collect(child.owner); };
+            collect(go);
+            foreach (var c in tree.SelectMany(o => o.components).ToList())
                 if (awake.Contains(c) && !c.destroyed) SendTo(c, "OnDestroy");
-                if (c is MonoBehaviour m) StopCoroutines(m, null);
-                c.destroyed = true;
+            foreach (var o in tree)
+            {
+                foreach (var c in o.components)
+                {
+                    if (c is MonoBehaviour m) StopCoroutines(m, null);
+                    c.destroyed = true;
+                }
+                o.destroyed = true;
             }
-            go.destroyed = true;
         }
 
         internal static void UnloadScene()

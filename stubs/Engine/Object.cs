@@ -17,10 +17,11 @@ namespace UnityEngine
         [SerializeField] string m_Name = "";
         internal bool destroyed;
 
+        /// <summary>A component's name is its GameObject's.</summary>
         public string name
         {
-            get { return m_Name; }
-            set { m_Name = value; }
+            get { return this is Component c && c.owner != null ? c.owner.name : m_Name; }
+            set { if (this is Component c && c.owner != null) c.owner.name = value; else m_Name = value; }
         }
 
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
@@ -237,7 +238,6 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.owner = this;
-            c.name = name;
             components.Add(c);
             Engine.AddComponent(c);
             return c;
