@@ -188,7 +188,7 @@ public class HealableObject : ActivatableObject
         {
             if(Vector3.Distance(transform.position, startPosition) > maxDistance)
             {
-                foreach (var act in activators)
+                foreach (var act in new List<IActivator>(activators))
                 {
                     act.Manager.StopActivate();
                 }

@@ -2,7 +2,7 @@
 // Connecting, joining and creating rooms answer on later frames through the PUN callbacks sent to
 // every live MonoBehaviour. No other player is ever online, so a random join fails while no room
 // exists and a created room holds this player alone. In a room the local player (ID 1) is the
-// master and owns every view; RPCs to All, AllBuffered and MasterClient run at once here, and
+// master and owns what it instantiates and the scene's views; RPCs to All, AllBuffered and MasterClient run at once here, and
 // Others/OthersBuffered reach nobody. Not in a room, an RPC only logs a warning.
 using System;
 using System.Collections.Generic;
@@ -56,11 +56,11 @@ public static class PhotonNetwork
 {
     static readonly PhotonPlayer local = new PhotonPlayer { ID = -1 };
     static readonly List<Action> next = new List<Action>();
-    static bool hooked;
+    static bool hooked, joined;
 
     public static ConnectionState connectionState { get; private set; }
     public static bool connected { get { return connectionState == ConnectionState.Connected; } }
-    public static bool inRoom { get { return room != null; } }
+    public static bool inRoom { get { return joined && connected; } }
     public static bool isMasterClient { get { return inRoom; } }
     public static Room room { get; private set; }
     public static PhotonPlayer player { get { return local; } }
@@ -110,19 +110,27 @@ public static class PhotonNetwork
             if (!connected) return;
             room = new Room { Name = roomName ?? Guid.NewGuid().ToString("N"), PlayerCount = 1, MaxPlayers = 1 };
             local.ID = 1;
+            joined = true;
             Engine.SendToAll("OnCreatedRoom");
             Engine.SendToAll("OnJoinedRoom");
         });
         return true;
     }
 
+    /// <summary>Leaves at once (not in a room any more); the room and player ID are cleared and
+    /// OnDisconnectedFromPhoton is sent on the next frame.</summary>
     public static void Disconnect()
     {
-        if (connectionState == ConnectionState.Disconnected) return;
-        connectionState = ConnectionState.Disconnected;
-        room = null;
-        local.ID = -1;
-        Later(() => Engine.SendToAll("OnDisconnectedFromPhoton"));
+        if (connectionState == ConnectionState.Disconnected || connectionState == ConnectionState.Disconnecting) return;
+        connectionState = ConnectionState.Disconnecting;
+        joined = false;
+        Later(() =>
+        {
+            connectionState = ConnectionState.Disconnected;
+            room = null;
+            local.ID = -1;
+            Engine.SendToAll("OnDisconnectedFromPhoton");
+        });
     }
 
     public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group)
@@ -138,7 +146,10 @@ public static class PhotonNetwork
             Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the Prefab is in a Resources folder.");
             return null;
         }
-        return UnityEngine.Object.Instantiate(prefab, position, rotation);
+        var instance = UnityEngine.Object.Instantiate(prefab, position, rotation);
+        if (inRoom)
+            foreach (var view in instance.GetComponentsInChildren<PhotonView>()) view.owner = player.ID;
+        return instance;
     }
 
     public static void Destroy(GameObject targetGo) { UnityEngine.Object.Destroy(targetGo); }
@@ -148,6 +159,7 @@ public static class PhotonNetwork
     {
         connectionState = ConnectionState.Disconnected;
         room = null;
+        joined = false;
         local.ID = -1;
         next.Clear();
     }
@@ -157,9 +169,12 @@ public class PhotonView : UnityEngine.MonoBehaviour
 {
     public List<Component> ObservedComponents;
 
-    public int ownerId { get { return PhotonNetwork.inRoom ? PhotonNetwork.player.ID : 0; } }
+    internal int owner;
 
-    public bool isMine { get { return PhotonNetwork.inRoom && ownerId == PhotonNetwork.player.ID; } }
+    /// <summary>The player who instantiated it in a room (kept after leaving); a scene view's is the master's while in a room.</summary>
+    public int ownerId { get { return owner != 0 ? owner : PhotonNetwork.inRoom ? PhotonNetwork.player.ID : 0; } }
+
+    public bool isMine { get { return ownerId == PhotonNetwork.player.ID; } }
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
