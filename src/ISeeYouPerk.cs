@@ -24,7 +24,7 @@ public class ISeeYouPerk : PassivePerk
 
     public override bool PassiveCondition
     {
-        get { return mode; }
+        get { return list.Count > 0; }
     }
 
     protected override void BeginPassiveAction()
