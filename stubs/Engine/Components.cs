@@ -42,21 +42,35 @@ namespace UnityEngine
         [NonSerialized] internal float timer;
     }
 
+    [Serializable]
+    public class AnimatorParameter
+    {
+        public string Name;
+        public float Value;
+    }
+
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+        [SerializeField] List<AnimatorParameter> parameters = new List<AnimatorParameter>();
         [SerializeField] List<AnimationEvent> events = new List<AnimationEvent>();
+
+        void Set(string name, float value)
+        {
+            var parameter = parameters.Find(p => p.Name == name);
+            if (parameter == null) parameters.Add(new AnimatorParameter { Name = name, Value = value });
+            else parameter.Value = value;
+        }
 
         public void AddEvent(string parameter, string function, float delay, bool repeat)
         {
             events.Add(new AnimationEvent { Parameter = parameter, Function = function, Delay = delay, Repeat = repeat });
         }
 
-        public void SetBool(string name, bool value) { parameters[name] = value ? 1 : 0; }
+        public void SetBool(string name, bool value) { Set(name, value ? 1 : 0); }
         public bool GetBool(string name) { return GetFloat(name) != 0; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) ? v : 0f; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
+        public void SetFloat(string name, float value) { Set(name, value); }
+        public float GetFloat(string name) { var p = parameters.Find(x => x.Name == name); return p == null ? 0f : p.Value; }
+        public void SetInteger(string name, int value) { Set(name, value); }
         public int GetInteger(string name) { return (int)GetFloat(name); }
 
         internal void StepEvents(float dt)

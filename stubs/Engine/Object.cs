@@ -81,8 +81,10 @@ namespace UnityEngine
             return FindObjectsOfType<T>().FirstOrDefault();
         }
 
+        /// <summary>Components on active objects, and ScriptableObjects in memory.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
+            if (typeof(ScriptableObject).IsAssignableFrom(typeof(T))) return Resources.FindObjectsOfTypeAll<T>();
             return Engine.LiveComponents().Where(c => c.owner.activeInHierarchy).OfType<T>().ToArray();
         }
     }
