@@ -49,6 +49,7 @@ public class SurvivorMatchTests
         Hold(KeyCode.W, 50);
         Assert.Equal(move.runSpeed * 50 * Time.deltaTime, survivor.transform.position.z - z, 0);
         Assert.True(survivor.animator.GetBool("Run"));
+        Assert.Equal(1f, survivor.animator.GetFloat("Motion"));
         move.CanRun = false;
         z = survivor.transform.position.z;
         Hold(KeyCode.W, 50);
@@ -68,6 +69,11 @@ public class SurvivorMatchTests
         Input.Move(30, 0);
         World.Frames(1);
         Assert.Equal(90f, survivor.transform.eulerAngles.y, 0);
+        Hold(KeyCode.D, 20);
+        Assert.Equal(1f, survivor.animator.GetFloat("Horizontal"));
+        move.Slow(0.5f, 1);
+        World.Frames(20);
+        Assert.Equal(-1f, survivor.animator.GetFloat("Flow"));
 
         var generator = Object.FindObjectsOfType<Generator>()[0];
         survivor.transform.position = generator.transform.position;

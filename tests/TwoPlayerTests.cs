@@ -12,7 +12,7 @@ public class TwoPlayerTests
     /// <summary>The maniac is the local user; a survivor stands in his reach.</summary>
     static void ManiacAndSurvivor(bool inRoom = false)
     {
-        if (inRoom) ToRoom(true); else World.ToGame(maniac: true);
+        if (inRoom) World.ToRoomGame(true); else World.ToGame(maniac: true);
         maniac = (Maniac)User.Mine;
         maniac.transform.position = new Vector3(20, 0, 20);
         survivor = World.Spawn<Survivor>("Prefabs/Bouncer", new Vector3(20.5f, 0, 20));
@@ -28,18 +28,6 @@ public class TwoPlayerTests
         var other = World.Spawn<Survivor>("Prefabs/Bouncer", new Vector3(20.5f, 0, 20));
         World.Frames(2);
         return other;
-    }
-
-    static void ToRoom(bool maniacSide)
-    {
-        World.ToMain();
-        World.Frames(1);
-        World.Click("Next");
-        World.Click(maniacSide ? "Hunting" : "Survival");
-        World.Click("Play");
-        World.Until(() => World.Scene == "Game", 1000);
-        World.Until(() => User.Mine != null && World.Find<PhotonLoader>() == null, 100);
-        World.Frames(2);
     }
 
     static void Attack()
@@ -270,7 +258,7 @@ public class TwoPlayerTests
     [Fact]
     public void SurvivorsWinWhenTheManiacLeaves()
     {
-        ToRoom(false);
+        World.ToRoomGame();
         Engine.SendToAll("OnMasterClientSwitched", PhotonNetwork.player);
         Assert.True(RoleController.Finish);
         Assert.True(RoleController.Win);
@@ -281,7 +269,7 @@ public class TwoPlayerTests
     [Fact]
     public void ALostConnectionShowsTheDisconnectWindowWhoseExitGoesToMain()
     {
-        ToRoom(false);
+        World.ToRoomGame();
         PhotonNetwork.Disconnect();
         World.Frames(2);
         Assert.True(Window.GetWindow("Disconnect Window").gameObject.activeSelf);
@@ -293,7 +281,7 @@ public class TwoPlayerTests
     [Fact]
     public void ADeadSurvivorsMatchEndsOnHisResults()
     {
-        ToRoom(false);
+        World.ToRoomGame();
         ((Survivor)User.Mine).HP = 0;
         Assert.Equal(SurvivorState.Dead, ((Survivor)User.Mine).State);
         Assert.False(PhotonNetwork.inRoom);

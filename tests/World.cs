@@ -126,13 +126,13 @@ public static class World
         Frames(2);
     }
 
-    /// <summary>Plays through matchmaking (a one-seat room) into the Game scene as the first survivor.</summary>
-    public static void ToRoomGame()
+    /// <summary>Plays through matchmaking (a one-seat room) into the Game scene as the first person of a side.</summary>
+    public static void ToRoomGame(bool maniac = false)
     {
         ToMain();
         Frames(1);
         Click("Next");
-        Click("Survival");
+        Click(maniac ? "Hunting" : "Survival");
         Click("Play");
         Until(() => Scene == "Game", 1000);
         Until(() => User.Mine != null && Find<PhotonLoader>() == null, 100);
