@@ -77,30 +77,44 @@ namespace GameHost
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Scene {0}, time {1:0.00}s", SceneManager.GetActiveScene().name, Time.time));
             foreach (var root in Engine.Roots)
             {
-                var texts = root.GetComponentsInChildren<Text>().Where(t => t.text.Length > 0 && t.gameObject.name != "Label")
-                    .Select(t => t.gameObject.name + ": " + t.text);
+                var texts = root.GetComponentsInChildren<Text>().Where(t => t.enabled && t.text.Length > 0 && t.gameObject.name != "Label")
+                    .Select(t => Name(t, root) + ": " + t.text);
                 var fills = root.GetComponentsInChildren<Image>().Where(i => i.fillAmount < 1f)
                     .Select(i => string.Format(CultureInfo.InvariantCulture, "{0} fill {1:0.00}", i.gameObject.name, i.fillAmount));
                 var turns = root.GetComponentsInChildren<Transform>().Where(i => i != root.transform && i.localRotation.z != 0f)
                     .Select(i => string.Format(CultureInfo.InvariantCulture, "{0} turn {1:0.00}", i.gameObject.name, (360f - i.localRotation.eulerAngles.z) % 360f / 360f));
-                var buttons = root.GetComponentsInChildren<Button>().Select(b => "[" + b.gameObject.name + (b.interactable ? "" : " (off)") + "]");
+                var buttons = root.GetComponentsInChildren<Button>().Select(b => "[" + b.gameObject.name + (b.interactable ? "" : " (off)")
+                    + (b.GetComponent<PerkDescripter>() != null ? " " + b.GetComponent<PerkDescripter>().State : "") + "]");
                 var all = texts.Concat(fills).Concat(turns).Concat(buttons).ToList();
                 if (all.Count > 0) Console.WriteLine("  " + root.name + ": " + string.Join(" | ", all));
             }
             ShowUser();
         }
 
+        /// <summary>A UI element's name, with its parent's when that is not the window itself (Bank/SS).</summary>
+        static string Name(Component element, GameObject root)
+        {
+            var parent = element.transform.parent;
+            return parent == null || parent == root.transform ? element.gameObject.name : parent.gameObject.name + "/" + element.gameObject.name;
+        }
+
         static void ShowUser()
         {
             if (SceneManager.GetActiveScene().name != "Game" || User.Mine == null) return;
             var user = User.Mine;
-            var state = user is Survivor ? ((Survivor)user).State + string.Format(CultureInfo.InvariantCulture, ", HP {0:0}", ((Survivor)user).HP) : "maniac";
-            Console.WriteLine("  You: " + user.name + " at " + user.transform.position + ", " + state + ", run " + (MoveController.Mine.CanRun ? "on" : "off"));
+            var state = user is Survivor ? ((Survivor)user).State + string.Format(CultureInfo.InvariantCulture, ", HP {0:0}", ((Survivor)user).HP)
+                : "maniac" + (((Maniac)user).OnAttack ? ", attacking" : "");
+            Console.WriteLine("  You: " + user.name + " at " + user.transform.position + string.Format(CultureInfo.InvariantCulture, " facing {0:0}", user.transform.eulerAngles.y) + ", " + state + ", run " + (MoveController.Mine.CanRun ? "on" : "off"));
+            var animation = new[] { "Walk", "Run", "Attack", "HangUp", "Break", "Repair", "Heal", "Help", "Throw" }.Where(p => user.animator.GetBool(p));
+            var sounds = user.sound.GetComponentsInChildren<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name);
+            Console.WriteLine("  Animation: " + string.Join(", ", animation) + "; sounds: " + string.Join(", ", sounds));
             var target = user.Activator.Target;
             Console.WriteLine("  Near: " + (target != null ? target.Name + " (" + target.Manager.name + ")" : "nothing")
                 + (user.Activator.IsActivating ? ", activating " + user.Activator.Activating.Name : ""));
             var generators = UnityEngine.Object.FindObjectsOfType<Generator>()
                 .Select(g => string.Format(CultureInfo.InvariantCulture, "{0} {1:0.0}/{2}", g.transform.position, g.Progress, g.FullProgress));
+            var icons = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Image>()).Where(i => i.gameObject.name == "State" && i.sprite != null && i.transform.parent.gameObject.name.StartsWith("Survivor"));
+            Console.WriteLine("  HUD icons: " + string.Join(", ", icons.Select(i => i.transform.parent.gameObject.name + " " + i.sprite.name)));
             Console.WriteLine("  Generators: " + string.Join(", ", generators) + "; left " + RoleController.NeedGeneratorCount + "; prize " + CoinSystem.Prize);
         }
     }

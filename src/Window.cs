@@ -64,7 +64,7 @@ public class Window : MonoBehaviour
     {
         for (int i = 0; i < Windows.Count; i++)
         {
-            if (Windows[i] && Windows[i].name == name)
+            if (Windows[i].name == name)
             {
                 Windows[i].Show();
                 return Windows[i];

@@ -267,12 +267,21 @@ public class TwoPlayerTests
     }
 
     [Fact]
-    public void ALostConnectionShowsTheDisconnectWindowWhoseExitGoesToMain()
+    public void ALostConnectionShowsTheDisconnectWindowWhoseExitGoesToMainInALaterMatchToo()
     {
         World.ToRoomGame();
+        ((Survivor)User.Mine).HP = 0;
+        World.Until(() => World.Scene == "Final", 200);
+        World.Click("Menu");
+        World.Until(() => World.Scene == "Main", 200);
+        World.Frames(1);
+        World.Click("Survival");
+        World.Click("Play");
+        World.Until(() => World.Scene == "Game", 1000);
+        World.Until(() => User.Mine != null && World.Find<PhotonLoader>() == null, 100);
         PhotonNetwork.Disconnect();
         World.Frames(2);
-        Assert.True(Window.GetWindow("Disconnect Window").gameObject.activeSelf);
+        Assert.True(World.Find<FinalWindow>().gameObject.activeSelf);
         World.Click("Exit");
         World.Until(() => World.Scene == "Main", 200);
         World.NoErrors();
