@@ -113,6 +113,10 @@ namespace GameHost
                 + (user.Activator.IsActivating ? ", activating " + user.Activator.Activating.Name : ""));
             var generators = UnityEngine.Object.FindObjectsOfType<Generator>()
                 .Select(g => string.Format(CultureInfo.InvariantCulture, "{0} {1:0.0}/{2}", g.transform.position, g.Progress, g.FullProgress));
+            var grenades = UnityEngine.Object.FindObjectsOfType<Grenade>().Select(g => g.transform.position + (g.Boom.activeSelf ? " boom" : ""));
+            Console.WriteLine("  Footprints: " + UnityEngine.Object.FindObjectsOfType<Footprint>().Length + "; grenades: " + string.Join(", ", grenades)
+                + "; perks: " + string.Join(", ", Engine.Roots.SelectMany(r => r.GetComponentsInChildren<PerkButton>()).Where(b => b.Perk != null)
+                    .Select(b => b.Perk.Title + (b.Perk.IsActivable ? string.Format(CultureInfo.InvariantCulture, " {0:0}%", 100 * b.Perk.ActiveCooldownPercent) : ""))));
             var icons = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Image>()).Where(i => i.gameObject.name == "State" && i.sprite != null && i.transform.parent.gameObject.name.StartsWith("Survivor"));
             Console.WriteLine("  HUD icons: " + string.Join(", ", icons.Select(i => i.transform.parent.gameObject.name + " " + i.sprite.name)));
             Console.WriteLine("  Generators: " + string.Join(", ", generators) + "; left " + RoleController.NeedGeneratorCount + "; prize " + CoinSystem.Prize);
