@@ -256,8 +256,6 @@ namespace UnityEngine
             return int.TryParse(seed, out int s) ? new System.Random(s) : new System.Random();
         }
 
-        public static void InitState(int seed) { rng = new System.Random(seed); }
-
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }

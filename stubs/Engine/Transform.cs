@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         [SerializeField] Vector3 m_LocalPosition;
         [SerializeField] Quaternion m_LocalRotation = Quaternion.identity;
-        public Vector3 localScale = Vector3.one;
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
 
@@ -35,11 +34,10 @@ namespace UnityEngine
             set { m_LocalRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
