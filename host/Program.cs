@@ -104,7 +104,8 @@ namespace GameHost
             var user = User.Mine;
             var state = user is Survivor ? ((Survivor)user).State + string.Format(CultureInfo.InvariantCulture, ", HP {0:0}", ((Survivor)user).HP)
                 : "maniac" + (((Maniac)user).OnAttack ? ", attacking" : "");
-            Console.WriteLine("  You: " + user.name + " at " + user.transform.position + string.Format(CultureInfo.InvariantCulture, " facing {0:0}", user.transform.eulerAngles.y) + ", " + state + ", run " + (MoveController.Mine.CanRun ? "on" : "off"));
+            Console.WriteLine("  You: " + user.name + " at " + user.transform.position + string.Format(CultureInfo.InvariantCulture, " facing {0:0}", user.transform.eulerAngles.y) + ", " + state + ", run " + (MoveController.Mine.CanRun ? "on" : "off")
+                + string.Format(CultureInfo.InvariantCulture, " (speed {0:0.#}/{1:0.#})", MoveController.Mine.walkSpeed, MoveController.Mine.runSpeed));
             var animation = new[] { "Walk", "Run", "Attack", "HangUp", "Break", "Repair", "Heal", "Help", "Throw" }.Where(p => user.animator.GetBool(p));
             var sounds = user.sound.GetComponentsInChildren<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name);
             Console.WriteLine("  Animation: " + string.Join(", ", animation) + "; sounds: " + string.Join(", ", sounds));
