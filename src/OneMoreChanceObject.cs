@@ -165,6 +165,9 @@ public class OneMoreChanceObject : ActivatableObject
         OnProgress += Attempt;
     }
 
+    /// <summary>
+    /// Попытка — своя у локального игрока, поэтому HelpRPC получает его ID
+    /// </summary>
     private void Help()
     {
         Manager.GetActivable<HangUpHelpObject>().HelpRPC(PhotonNetwork.player.ID);
