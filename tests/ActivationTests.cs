@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using GameHost;
@@ -144,18 +143,11 @@ public class ActivationTests
     public void TranslatorUsesTheSystemLanguageTableAndReturnsAnUnknownKeyUnchanged()
     {
         World.Reset();
-        var culture = CultureInfo.CurrentUICulture;
-        try
+        World.InLanguage("ru-RU", () =>
         {
-            CultureInfo.CurrentUICulture = new CultureInfo("ru-RU");
             Assert.Equal("Купить", Translator.Translate("Buy"));
             Assert.Equal("Matchless key", Translator.Translate("Matchless key"));
-            CultureInfo.CurrentUICulture = new CultureInfo("en-US");
-            Assert.Equal("Buy", Translator.Translate("Buy"));
-        }
-        finally
-        {
-            CultureInfo.CurrentUICulture = culture;
-        }
+        });
+        World.InLanguage("en-US", () => Assert.Equal("Buy", Translator.Translate("Buy")));
     }
 }

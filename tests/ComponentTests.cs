@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using GameHost;
 using UnityEngine;
@@ -80,10 +79,8 @@ public class ComponentTests
     public void TransScriptTranslatesItsTextOnEveryEnable()
     {
         World.Reset();
-        var culture = CultureInfo.CurrentUICulture;
-        try
+        World.InLanguage("ru-RU", () =>
         {
-            CultureInfo.CurrentUICulture = new CultureInfo("ru-RU");
             Text text = null;
             Engine.Build(() =>
             {
@@ -92,11 +89,7 @@ public class ComponentTests
                 text.gameObject.AddComponent<TransScript>();
             });
             Assert.Equal("Улучшить", text.text);
-        }
-        finally
-        {
-            CultureInfo.CurrentUICulture = culture;
-        }
+        });
     }
 
     [Fact]

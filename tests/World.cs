@@ -144,6 +144,21 @@ public static class World
         return UnityEngine.Object.Instantiate(Resources.Load<GameObject>(prefab), position, Quaternion.identity).GetComponent<T>();
     }
 
+    /// <summary>Runs body with the system language of the given culture (e.g. ru-RU).</summary>
+    public static void InLanguage(string culture, Action body)
+    {
+        var saved = System.Globalization.CultureInfo.CurrentUICulture;
+        try
+        {
+            System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo(culture);
+            body();
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentUICulture = saved;
+        }
+    }
+
     public static void NoErrors()
     {
         Assert.Empty(Engine.Errors.Select(e => e.ToString()));
