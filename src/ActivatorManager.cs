@@ -44,7 +44,7 @@ public class ActivatorManager : Photon.MonoBehaviour
 
     public bool IsActivating
     {
-        get { return activeActivator != null && activeActivator.IsActivating; }
+        get { return activating != null; }
     }
 
     public ActivatableObject Target
@@ -137,7 +137,6 @@ public class ActivatorManager : Photon.MonoBehaviour
             return;
 
         activating = target;
-        activeActivator.IsActivating = true;
         target.Manager.StartActivate(target, activeActivator);
 
         if (target.HasProgressBar && (photonView.isMine || !PhotonNetwork.inRoom))
@@ -176,7 +175,6 @@ public class ActivatorManager : Photon.MonoBehaviour
 
         var target = activating;
         activating = null;
-        activeActivator.IsActivating = false;
         target.Manager.StopActivate(target, activeActivator);
 
         if (activableWindow != null && activableWindow.Activatable == target)

@@ -2,7 +2,7 @@
  * What a user activates with: the ActivatorManager on the user instantiates one per serialized
  * asset. The concrete type (SurvivorActivatorObject, ManiacActivatorObject) is what an
  * ActivatableObject's ActivatorTypes and CanAcivate accept. targets holds the activatables in
- * reach; IsActivating is set while the manager activates one of them, and OnEndActivate reports
+ * reach; IsActivating holds while the manager activates one of them, and OnEndActivate reports
  * the end of each activation.
  */
 using System;
@@ -15,7 +15,10 @@ public abstract class ActivatorObject : ScriptableObject, IActivator
 
     public List<ActivatableObject> targets = new List<ActivatableObject>();
 
-    public bool IsActivating { get; internal set; }
+    public bool IsActivating
+    {
+        get { return Manager.activeActivator == this && Manager.IsActivating; }
+    }
 
     public event Action<IActivatable> OnEndActivate;
 

@@ -200,18 +200,22 @@ namespace UnityEngine
             Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         }
 
+        /// <summary>Awake, enabled and on an active object: the scripts that get Start and the updates.</summary>
+        static bool Running(MonoBehaviour m)
+        {
+            return !m.destroyed && m.enabled && m.owner.activeInHierarchy && awake.Contains(m);
+        }
+
         static void Broadcast(string message)
         {
             foreach (var c in LiveComponents())
-                if (c is MonoBehaviour m && !m.destroyed && m.enabled && m.owner.activeInHierarchy && awake.Contains(m) && started.Contains(m))
-                    SendTo(m, message);
+                if (c is MonoBehaviour m && Running(m) && started.Contains(m)) SendTo(m, message);
         }
 
         static void RunStarts()
         {
             foreach (var c in LiveComponents())
-                if (c is MonoBehaviour m && !m.destroyed && m.enabled && m.owner.activeInHierarchy && awake.Contains(m) && started.Add(m))
-                    SendTo(m, "Start");
+                if (c is MonoBehaviour m && Running(m) && started.Add(m)) SendTo(m, "Start");
         }
 
         /// <summary>Sends a message to every live, awake MonoBehaviour (used for network callbacks).</summary>

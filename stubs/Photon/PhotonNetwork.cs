@@ -191,8 +191,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
                 if (method.Name != methodName || !method.IsDefined(typeof(PunRPC), true)) continue;
                 var args = Match(method.GetParameters(), parameters);
                 if (args == null) continue;
-                try { method.Invoke(behaviour, args); }
-                catch (TargetInvocationException e) { Engine.Errors.Add(e.InnerException); Debug.LogError(e.InnerException.ToString()); }
+                Engine.Call(behaviour, method, args);
                 break;
             }
     }
