@@ -7,10 +7,7 @@ public class MatchmakingTests
 {
     static ClientWindow ToMatchmaking()
     {
-        World.ToMain();
-        World.Frames(1);
-        World.Click("Next");
-        World.Click("Survival");
+        World.ToPersonScreen();
         World.Click("Play");
         return Window.GetWindow<ClientWindow>();
     }

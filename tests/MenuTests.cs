@@ -72,18 +72,10 @@ public class MenuTests
         World.NoErrors();
     }
 
-    static void ToPersonScreen(bool keepPrefs = false)
-    {
-        World.ToMain(keepPrefs);
-        World.Frames(1);
-        World.Click("Next");
-        World.Click("Survival");
-    }
-
     [Fact]
     public void PersonScreenWrapsSwitchesSidesShowsLockedPersonsAndPlayStoresThePerson()
     {
-        ToPersonScreen();
+        World.ToPersonScreen();
         World.Click("NextPerson");
         Assert.Equal("Runner", World.Text("Name"));
         World.Click("NextPerson");
@@ -113,7 +105,7 @@ public class MenuTests
         World.Reset();
         PlayerPrefs.SetInt("bank_ss", 300);
         PlayerPrefs.SetInt("bank_se", 0);
-        ToPersonScreen(keepPrefs: true);
+        World.ToPersonScreen(keepPrefs: true);
         Assert.Equal("300", World.Text("Bank/SS"));
         var perks = GameAssets.Survivors[0].perks;
 
@@ -141,7 +133,7 @@ public class MenuTests
         Assert.Equal(1, perks.PerkA2.OpenLevel);
         Assert.Equal(25, CoinSystem.Bank.SS);
 
-        ToPersonScreen(keepPrefs: true);
+        World.ToPersonScreen(keepPrefs: true);
         perks = GameAssets.Survivors[0].perks;
         Assert.Equal(25, CoinSystem.Bank.SS);
         Assert.Equal(1, perks.SlotCount);
@@ -155,10 +147,7 @@ public class MenuTests
     [Fact]
     public void RewardedVideoAddsOneHundredCoinsAndHidesTheBonusForTenMinutesAFailedOneGivesNothing()
     {
-        World.ToMain();
-        World.Frames(1);
-        World.Click("Next");
-        World.Click("Survival");
+        World.ToPersonScreen();
         World.Click("Bonus");
         Assert.Equal(100, CoinSystem.Bank.SS);
         Assert.Equal(100, PlayerPrefs.GetInt("bank_ss"));

@@ -126,13 +126,19 @@ public static class World
         Frames(2);
     }
 
-    /// <summary>Plays through matchmaking (a one-seat room) into the Game scene as the first person of a side.</summary>
-    public static void ToRoomGame(bool maniac = false)
+    /// <summary>Starts the program and opens the person screen of a side from the main menu.</summary>
+    public static void ToPersonScreen(bool maniac = false, bool keepPrefs = false)
     {
-        ToMain();
+        ToMain(keepPrefs);
         Frames(1);
         Click("Next");
         Click(maniac ? "Hunting" : "Survival");
+    }
+
+    /// <summary>Plays through matchmaking (a one-seat room) into the Game scene as the first person of a side.</summary>
+    public static void ToRoomGame(bool maniac = false)
+    {
+        ToPersonScreen(maniac);
         Click("Play");
         Until(() => Scene == "Game", 1000);
         Until(() => User.Mine != null && Find<PhotonLoader>() == null, 100);
