@@ -6,15 +6,16 @@ using Xunit;
 /// <summary>Each perk in a match: bought into a slot of the person's tree, run by PerkManager.</summary>
 public class PerkTests
 {
+    /// <summary>Starts a fresh program and takes the first level of that perk from its assets.</summary>
     static T Perk<T>() where T : Perk
     {
+        World.Start();
         return Resources.FindObjectsOfTypeAll<T>().First(p => p.name.EndsWith("1"));
     }
 
-    /// <summary>Loads the Game scene offline with only this perk selected; the others are spawned beside the user before the perks start.</summary>
+    /// <summary>Loads the Game scene offline with only this perk (taken by Perk) selected; the others are spawned beside the user before the perks start.</summary>
     static User Match(Perk perk, bool maniac = false, params string[] others)
     {
-        World.Start();
         World.Until(() => World.Scene == "Main");
         var person = maniac ? GameAssets.Maniacs[0] : GameAssets.Survivors[0];
         CoinSystem.Bank = new Coin(1000);
@@ -86,8 +87,8 @@ public class PerkTests
     [Fact]
     public void GoosebumpsShowsTheBloodWindowWhileTheManiacLooksAtYouNearby()
     {
-        World.ToRoomGame();
         var perk = Perk<GoosebumpsPerk>();
+        World.ToRoomGame();
         var me = User.Mine;
         World.Spawn<Maniac>("Prefabs/Butcher", me.transform.position - new Vector3(0, 0, 5));
         perk.Initialization();
