@@ -75,9 +75,9 @@ namespace GameHost
                 .Set("SwichButton", Button(person, "Switch")).Set("NextButton", Button(person, "NextPerson"))
                 .Set("PrevButton", Button(person, "PrevPerson")).Set("BackButton", Button(person, "Back"))
                 .Set("GameButton", Button(person, "Play")).Set("BonusButton", Button(person, "Bonus", personWindow.GetBonus))
-                .Set("PriceButton", Button(person, "Price")).Set("TitleText", Text(person, "Name"))
+                .Set("PriceButton", Get(upgrader, "UpdateButton")).Set("TitleText", Text(person, "Name"))
                 .Set("DescriptionText", Text(person, "Description")).Set("ClosePersonText", Text(person, "Closed", "This person is locked"))
-                .Set("PriceText", CoinText(person, "Price")).Set("MoneyText", CoinText(person, "Bank"))
+                .Set("PriceText", Get(upgrader, "PriceText")).Set("MoneyText", CoinText(person, "Bank"))
                 .Set("survivorSprite", GameAssets.Sprite("Survivor")).Set("maniacSprite", GameAssets.Sprite("Maniac"))
                 .Set("survivors", survivors).Set("maniacs", maniacs);
         }
