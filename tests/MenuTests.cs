@@ -100,7 +100,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void PerkTreeBuysSlotsAndPerksWithCoinsRefusesWhenShortAndKeepsAllAcrossARestart()
+    public void PerkTreeBuysSlotsAndPerksWithCoinsRefusesWhenShortHidesThePriceOnAPersonChangeAndKeepsAllAcrossAQuit()
     {
         World.Reset();
         PlayerPrefs.SetInt("bank_ss", 300);
@@ -133,14 +133,23 @@ public class MenuTests
         Assert.Equal(1, perks.PerkA2.OpenLevel);
         Assert.Equal(25, CoinSystem.Bank.SS);
 
+        World.Click("NextPerson");
+        Assert.Null(World.Button("Upgrade"));
+        Assert.Null(World.Text("PerkPrice/SS"));
+        World.Click("PrevPerson");
+        World.Click("PerkA1");
+        Application.Quit();
+        PlayerPrefs.Reload();
+        perks.Load();
+        Assert.True(perks.IsLeftSelected(0));
+
         World.ToPersonScreen(keepPrefs: true);
         perks = GameAssets.Survivors[0].perks;
         Assert.Equal(25, CoinSystem.Bank.SS);
         Assert.Equal(1, perks.SlotCount);
         Assert.Equal(2, perks.PerkA1.OpenLevel);
         Assert.Equal(1, perks.PerkA2.OpenLevel);
-        Assert.False(perks.IsLeftSelected(0));
-        Assert.Same(perks.PerkA2.Current, perks.ActivePerks[0]);
+        Assert.Same(perks.PerkA1.Current, perks.ActivePerks[0]);
         World.NoErrors();
     }
 

@@ -85,13 +85,25 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene, prefab and pending work (for tests).</summary>
         public static void Reset()
         {
-            foreach (var go in objects.ToList()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
+            DestroyRoots();
             objects.Clear(); components.Clear(); awake.Clear(); started.Clear();
             coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); overlaps.Clear();
             scenes.Clear(); resources.Clear(); Errors.Clear(); scriptableObjects.Clear();
             SceneManager.pending = null;
             currentScene = -1; QuitRequested = false; FrameCount = 0; Time.time = 0;
             Input.Clear();
+        }
+
+        /// <summary>Application.Quit: the live objects get OnDisable and OnDestroy, then the program ends.</summary>
+        internal static void Quit()
+        {
+            DestroyRoots();
+            QuitRequested = true;
+        }
+
+        static void DestroyRoots()
+        {
+            foreach (var go in objects.ToList()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
         }
 
         public static void Frames(int count)

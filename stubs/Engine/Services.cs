@@ -178,7 +178,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static void Quit() { Engine.QuitRequested = true; }
+        public static void Quit() { Engine.Quit(); }
 
         /// <summary>From the current UI culture (LANG), e.g. ru_RU gives Russian.</summary>
         public static SystemLanguage systemLanguage
