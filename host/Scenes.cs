@@ -151,8 +151,13 @@ namespace GameHost
             }
 
             var door = Child(null, "Door", new Vector3(0, 0, -20));
-            door.AddComponent<Animator>();
+            Solid(door, new Vector3(6, 3, 0.5f));
+            door.AddComponent<Animator>().AddEvent("Open", "Opened", 1f, false);
+            door.AddComponent<DoorClip>();
             door.AddComponent<Door>();
+            Solid(Child(null, "ExitWallLeft", new Vector3(-3.25f, 0, -23.75f)), new Vector3(0.5f, 3, 7.5f));
+            Solid(Child(null, "ExitWallRight", new Vector3(3.25f, 0, -23.75f)), new Vector3(0.5f, 3, 7.5f));
+            Solid(Child(null, "ExitWallBack", new Vector3(0, 0, -27.25f)), new Vector3(7, 3, 0.5f));
             var lever = Child(null, "DoorLever", new Vector3(4, 0, -18));
             lever.tag = "DoorLever";
             var leverCollider = lever.AddComponent<BoxCollider>();
@@ -170,6 +175,14 @@ namespace GameHost
 
             Windows();
             Hud();
+        }
+
+        /// <summary>A solid box standing on the ground at the object's position.</summary>
+        static void Solid(GameObject go, Vector3 size)
+        {
+            var box = go.AddComponent<BoxCollider>();
+            box.center = new Vector3(0, size.y / 2, 0);
+            box.size = size;
         }
 
         static void Windows()

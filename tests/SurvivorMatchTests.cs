@@ -130,10 +130,18 @@ public class SurvivorMatchTests
     }
 
     [Fact]
-    public void EscapeOpensTheLeverAndDoorThenTheExitSetsFreeWinsAndTheResultsCountThePrize()
+    public void EscapeTheDoorStopsTheWayUntilTheLeverOpensItThenTheExitSetsFreeWinsAndTheResultsCountThePrize()
     {
         World.ToRoomGame();
         var survivor = Survivor();
+        var start = World.Find<Door>().transform.position + new Vector3(0, 0, 3);
+        survivor.transform.position = start;
+        Input.Move(60, 0);
+        World.Frames(1);
+        Hold(KeyCode.W, 100);
+        Assert.InRange(survivor.transform.position.z, start.z - 3, start.z);
+        Assert.Equal(SurvivorState.Healthy, survivor.State);
+
         foreach (var generator in Object.FindObjectsOfType<Generator>()) generator.Progress = generator.FullProgress;
         var lever = World.Find<DoorLever>();
         survivor.transform.position = lever.transform.position;
@@ -145,9 +153,12 @@ public class SurvivorMatchTests
         var prize = CoinSystem.Prize;
         var bank = CoinSystem.Bank;
 
-        survivor.transform.position = World.Find<ExitDoor>().transform.position;
-        World.Frames(2);
-        Assert.Equal(SurvivorState.Free, survivor.State);
+        World.Seconds(1);
+        survivor.transform.position = start;
+        survivor.transform.rotation = Quaternion.Euler(0, 180, 0);
+        Input.SetKey(KeyCode.W, true);
+        World.Until(() => survivor.State == SurvivorState.Free, 100);
+        Input.SetKey(KeyCode.W, false);
         Assert.True(RoleController.Win);
         World.Until(() => World.Scene == "Final", 100);
         Assert.Equal("You escaped!", World.Text("Title"));

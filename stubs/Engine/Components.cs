@@ -1,5 +1,5 @@
 // Stand-in for the game engine's built-in components: Animator (parameters and the animation
-// events the host declares), colliders with plain ground/trigger physics, and components that only
+// events the host declares), colliders with plain ground, solid-box and trigger physics, and components that only
 // keep their state (Camera, Renderer, Light, AudioSource, particle emitter, Rigidbody): no drawing,
 // no sound.
 using System;
@@ -175,7 +175,7 @@ namespace UnityEngine
             get { return new Bounds(transform.position + center, new Vector3(radius * 2, height, radius * 2)); }
         }
 
-        /// <summary>Moves by motion over the ground plane y = 0; landing on it reports Below.</summary>
+        /// <summary>Moves by motion over the ground plane y = 0 (landing on it reports Below), not into a solid collider (Sides).</summary>
         public CollisionFlags Move(Vector3 motion)
         {
             var start = transform.position;
@@ -187,6 +187,12 @@ namespace UnityEngine
                 pos.y -= bottom;
                 flags |= CollisionFlags.Below;
             }
+            if (Enters(start, pos))
+            {
+                pos.x = start.x;
+                pos.z = start.z;
+                flags |= CollisionFlags.Sides;
+            }
             transform.position = pos;
             velocity = Time.deltaTime > 0 ? (pos - start) / Time.deltaTime : Vector3.zero;
             if (flags != CollisionFlags.None)
@@ -195,6 +201,14 @@ namespace UnityEngine
                     point = new Vector3(pos.x, 0, pos.z), normal = Vector3.up, collider = Physics.Ground
                 });
             return flags;
+        }
+
+        /// <summary>Whether moving from start to pos enters an enabled solid (non-trigger) collider that start is clear of.</summary>
+        bool Enters(Vector3 start, Vector3 pos)
+        {
+            Bounds from = new Bounds(start + center, bounds.size), to = new Bounds(pos + center, bounds.size);
+            return Engine.LiveComponents().OfType<Collider>().Any(c => c.owner != owner && c.isActiveAndEnabled && !c.isTrigger
+                && c.bounds.Intersects(to) && !c.bounds.Intersects(from));
         }
     }
 
