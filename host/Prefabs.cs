@@ -131,7 +131,7 @@ namespace GameHost
             var animator = go.GetComponent<Animator>();
             animator.AddEvent("Attack", "Damage", 0.5f, false);
             animator.AddEvent("HangUp", "HangUp", 0.3f, false);
-            animator.AddEvent("Break", "GeneratorBreak", 1f, true);
+            animator.AddEvent("Break", "GeneratorBreak", 1f, false);
             go.AddComponent<Maniac>();
             go.AddComponent<MoveController>();
             go.AddComponent<CameraLook>();

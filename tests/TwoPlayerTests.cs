@@ -208,7 +208,7 @@ public class TwoPlayerTests
     }
 
     [Fact]
-    public void TheManiacBreaksOnlyAPartlyRepairedGenerator()
+    public void TheManiacBreaksOnlyAPartlyRepairedGeneratorTakingTheBreakForceOncePerBreak()
     {
         ManiacAndSurvivor();
         var generator = Object.FindObjectsOfType<Generator>()[0];
@@ -218,9 +218,12 @@ public class TwoPlayerTests
         Assert.Null(maniac.Activator.Target);
         generator.Progress = 30;
         Assert.IsType<GeneratorBreakObject>(maniac.Activator.Target);
+        var prize = CoinSystem.Prize;
         maniac.Act();
-        World.Seconds(1.05f);
+        Assert.True(maniac.Activator.IsActivating);
+        World.Until(() => !maniac.Activator.IsActivating, 700);
         Assert.Equal(30 - Maniac.BreakForce, generator.Progress, 1);
+        Assert.Equal(prize + new CoinF(5, 0), CoinSystem.Prize);
         World.NoErrors();
     }
 
