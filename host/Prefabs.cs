@@ -89,11 +89,11 @@ namespace GameHost
         }
 
         /// <summary>What both sides' users share: the controller (its one collider, which User makes the
-        /// reach trigger), animator, view, sound, cameras.</summary>
+        /// reach trigger; its center at the pivot, as MoveController's crouch assumes, so the pivot stands
+        /// half the height above the ground), animator, view, sound, cameras.</summary>
         static void UserBase(GameObject go, float reach)
         {
             var controller = go.AddComponent<CharacterController>();
-            controller.center = new Vector3(0, 1, 0);
             controller.radius = reach / 2;
             var animator = go.AddComponent<Animator>();
             animator.SetFloat("Footstep", 1);
@@ -103,8 +103,8 @@ namespace GameHost
             go.AddComponent<AudioListener>();
             var sound = Inspector.Child(go, "Sound").AddComponent<Sound>();
             sound.Set("FolderName", "Sounds").Set("minDistance", 1f).Set("maxDistance", 20f).Set("audioClips", new List<AudioClip>());
-            Inspector.Child(go, "Camera", new Vector3(0, 1.7f, 0)).AddComponent<Camera>();
-            var xRay = Inspector.Child(go, "XRayCamera", new Vector3(0, 1.7f, 0));
+            Inspector.Child(go, "Camera", new Vector3(0, 0.7f, 0)).AddComponent<Camera>();
+            var xRay = Inspector.Child(go, "XRayCamera", new Vector3(0, 0.7f, 0));
             xRay.AddComponent<Camera>();
             xRay.AddComponent<XRayCamera>().Set("layer", (LayerMask)((1 << XRayGeneratorLayer) | (1 << XRaySurvivorLayer)));
         }
@@ -114,7 +114,7 @@ namespace GameHost
             UserBase(go, 1.2f);
             go.GetComponent<Animator>().AddEvent("Throw", "Throw", 0.3f, false);
             var survivor = go.AddComponent<Survivor>();
-            survivor.Set("Handle", Inspector.Child(go, "Handle", new Vector3(0.3f, 1.5f, 0.3f)).transform);
+            survivor.Set("Handle", Inspector.Child(go, "Handle", new Vector3(0.3f, 0.5f, 0.3f)).transform);
             go.AddComponent<MoveController>();
             go.AddComponent<CameraLook>();
             go.AddComponent<AnimController>();

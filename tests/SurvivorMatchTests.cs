@@ -23,7 +23,8 @@ public class SurvivorMatchTests
         World.ToGame();
         var controller = World.Find<GameController>();
         Assert.Equal("Bouncer(Clone)", User.Mine.name);
-        Assert.Contains(controller.SurvivorSpawnPosition, p => Vector3.Distance(p.position, User.Mine.transform.position) < 0.01f);
+        var position = User.Mine.transform.position;
+        Assert.Contains(controller.SurvivorSpawnPosition, p => new Vector2(p.position.x - position.x, p.position.z - position.z).magnitude < 0.01f);
         Assert.Single(User.All);
         World.NoErrors();
     }
@@ -36,7 +37,8 @@ public class SurvivorMatchTests
         var move = MoveController.Mine;
         survivor.transform.position = new Vector3(30, 5, 30);
         World.Frames(60);
-        Assert.Equal(0f, survivor.transform.position.y, 2);
+        Assert.Equal(0f, move.controller.bounds.min.y, 2);
+        float standing = survivor.transform.position.y;
         Assert.True(move.IsGrounded());
 
         float z = survivor.transform.position.z;
@@ -64,6 +66,7 @@ public class SurvivorMatchTests
         Hold(KeyCode.W, 50);
         Input.SetKey(KeyCode.LeftControl, false);
         Assert.True(move.controller.height < 1.5f);
+        Assert.Equal(standing, survivor.transform.position.y, 2);
         Assert.Equal(move.crouchSpeed * 50 * Time.deltaTime, survivor.transform.position.z - z, 0);
 
         Input.Move(30, 0);
