@@ -11,7 +11,7 @@ namespace GameHost
 {
     public static class Program
     {
-        const string Help = "Commands: frames N | click Name | key Name | release Name | mouse down|up | look DX | scene Name | show | quit";
+        const string Help = "Commands: frames N | click Name | press Name | key Name | release Name | mouse down|up | look DX | scene Name | show | quit";
 
         public static int Main(string[] args)
         {
@@ -37,6 +37,7 @@ namespace GameHost
             {
                 case "frames": Frames(int.Parse(argument)); break;
                 case "click": Click(argument); break;
+                case "press": Press(argument); break;
                 case "key": Input.SetKey(Key(argument), true); break;
                 case "release": Input.SetKey(Key(argument), false); break;
                 case "mouse": Input.SetKey(KeyCode.Mouse0, argument == "down"); break;
@@ -72,6 +73,15 @@ namespace GameHost
             else button.onClick.Invoke();
         }
 
+        /// <summary>A left mouse press over the named object: the button goes down and the object gets OnMouseDown.</summary>
+        static void Press(string name)
+        {
+            var target = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>()).FirstOrDefault(t => t.gameObject.name == name);
+            if (target == null) { Console.WriteLine("No object " + name + " on screen."); return; }
+            Input.SetKey(KeyCode.Mouse0, true);
+            target.gameObject.SendMessage("OnMouseDown");
+        }
+
         static void Show()
         {
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Scene {0}, time {1:0.00}s", SceneManager.GetActiveScene().name, Time.time));
@@ -85,7 +95,8 @@ namespace GameHost
                     .Select(i => string.Format(CultureInfo.InvariantCulture, "{0} turn {1:0.00}", i.gameObject.name, (360f - i.localRotation.eulerAngles.z) % 360f / 360f));
                 var buttons = root.GetComponentsInChildren<Button>().Select(b => "[" + b.gameObject.name + (b.interactable ? "" : " (off)")
                     + (b.GetComponent<PerkDescripter>() != null ? " " + b.GetComponent<PerkDescripter>().State : "") + "]");
-                var all = texts.Concat(fills).Concat(turns).Concat(buttons).ToList();
+                var facing = root.GetComponents<RotateInterface>().Select(r => string.Format(CultureInfo.InvariantCulture, "facing {0:0}", r.transform.eulerAngles.y));
+                var all = texts.Concat(fills).Concat(turns).Concat(buttons).Concat(facing).ToList();
                 if (all.Count > 0) Console.WriteLine("  " + root.name + ": " + string.Join(" | ", all));
             }
             ShowUser();

@@ -112,21 +112,15 @@ public class ComponentTests
     [Fact]
     public void RotateInterfaceTurnsThePreviewWhileDraggedAndFillsItsTexts()
     {
-        World.Reset();
-        RotateInterface rotate = null;
-        Engine.Build(() =>
-        {
-            var go = new GameObject("Preview");
-            go.AddComponent<PersonInfoComponent>().data = new PersonInfo { Name = "Bouncer", Description = "Strong", Image = Inspector.Sprite("Bouncer") };
-            rotate = go.AddComponent<RotateInterface>();
-            rotate.title = Inspector.Text(null, "Title");
-            rotate.description = Inspector.Text(null, "Description");
-            rotate.image = Inspector.Image(null, "Image");
-        });
+        World.ToPersonScreen();
+        var rotate = Object.FindObjectsOfType<RotateInterface>().First(r => r.name == "Preview Bouncer");
+        rotate.title = Inspector.Text(null, "Title");
+        rotate.description = Inspector.Text(null, "Description");
+        rotate.image = Inspector.Image(null, "Image");
         Input.SetKey(KeyCode.Mouse0, true);
         rotate.SendMessage("OnMouseDown");
         Assert.Equal("Bouncer", rotate.title.text);
-        Assert.Equal("Strong", rotate.description.text);
+        Assert.Equal("A strong survivor", rotate.description.text);
         Assert.Equal("Bouncer", rotate.image.sprite.name);
         Input.Move(-30, 0);
         World.Frames(1);
