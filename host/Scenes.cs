@@ -87,7 +87,8 @@ namespace GameHost
             var result = new PersonInfoComponent[persons.Length];
             for (int i = 0; i < persons.Length; i++)
             {
-                var go = Child(null, "Preview " + persons[i].Name, new Vector3(x, 0, 0));
+                var go = Child(null, "Preview " + persons[i].Name, false);
+                go.transform.position = new Vector3(x, 0, 0);
                 Child(go, "Mesh").AddComponent<MeshRenderer>().material = GameAssets.DefaultMaterial;
                 result[i] = go.AddComponent<PersonInfoComponent>();
                 result[i].data = persons[i];
