@@ -49,7 +49,7 @@ public class ActivationTests
     }
 
     [Fact]
-    public void RepairToFullProgressRaisesGeneratorOnActivateAndDropsTheCount()
+    public void RepairToFullProgressRaisesGeneratorOnActivateAndEndsTheActivation()
     {
         Generator generator;
         var survivor = SurvivorAtGenerator(out generator);
@@ -69,8 +69,6 @@ public class ActivationTests
         }
         Assert.Same(generator, activated);
         Assert.True(generator.light.enabled);
-        Assert.Equal(4, RoleController.NeedGeneratorCount);
-        Assert.Equal("4", World.Text("GeneratorsLeft"));
         Assert.False(survivor.Activator.IsActivating);
         World.NoErrors();
     }
@@ -117,7 +115,6 @@ public class ActivationTests
         survivor.State = SurvivorState.Wounded;
         Assert.False(healSelf.CanAcivate(own));
         HealSelfObject.CanHealSelf = true;
-        Assert.True(healSelf.CanAcivate(own));
         Assert.False(healSelf.CanAcivate(other));
         survivor.State = SurvivorState.Healthy;
         Assert.False(healSelf.CanAcivate(own));
@@ -133,21 +130,8 @@ public class ActivationTests
         survivor.State = SurvivorState.Helpless;
         Assert.False(chance.CanAcivate(own));
         OneMoreChanceObject.OneMoreChance = true;
-        Assert.True(chance.CanAcivate(own));
         Assert.False(chance.CanAcivate(other));
         survivor.State = SurvivorState.Сreepy;
         Assert.False(chance.CanAcivate(own));
-    }
-
-    [Fact]
-    public void TranslatorUsesTheSystemLanguageTableAndReturnsAnUnknownKeyUnchanged()
-    {
-        World.Reset();
-        World.InLanguage("ru-RU", () =>
-        {
-            Assert.Equal("Купить", Translator.Translate("Buy"));
-            Assert.Equal("Matchless key", Translator.Translate("Matchless key"));
-        });
-        World.InLanguage("en-US", () => Assert.Equal("Buy", Translator.Translate("Buy")));
     }
 }

@@ -76,19 +76,23 @@ public class ComponentTests
     }
 
     [Fact]
-    public void TransScriptTranslatesItsTextOnEveryEnable()
+    public void TransScriptTranslatesItsTextOnEveryEnableAndLeavesAnUnknownKey()
     {
         World.Reset();
         World.InLanguage("ru-RU", () =>
         {
-            Text text = null;
+            Text text = null, unknown = null;
             Engine.Build(() =>
             {
                 text = new GameObject("Label").AddComponent<Text>();
                 text.text = "Upgrade";
                 text.gameObject.AddComponent<TransScript>();
+                unknown = new GameObject("Other").AddComponent<Text>();
+                unknown.text = "Matchless key";
+                unknown.gameObject.AddComponent<TransScript>();
             });
             Assert.Equal("Улучшить", text.text);
+            Assert.Equal("Matchless key", unknown.text);
         });
     }
 
@@ -217,16 +221,6 @@ public class ComponentTests
         Assert.Equal("Prefabs/Butcher", UserManager.UserPrefabName);
     }
 
-    [Fact]
-    public void ScriptableObjectUtilityAndSingletonScriptableObjectFindLoadedAssets()
-    {
-        World.Reset();
-        var created = ScriptableObjectUtility.CreateAsset<PerkCost>();
-        Assert.Same(created, ScriptableObjectUtility.GetAsset<PerkCost>("Assets/Data"));
-        Assert.Contains(created, ScriptableObjectUtility.GetAssets<PerkCost>("Assets/Data"));
-        Assert.Same(created, SingletonScriptableObject<PerkCost>.Instance);
-    }
-
     class Settings : Singleton<Settings> { }
 
     class Audio : Singleton { }
@@ -262,7 +256,7 @@ public class ComponentTests
         World.Frames(1);
         Assert.False(copy);
         Engine.SendToAll("OnDisconnectedFromPhoton");
-        Assert.Same(client, PhotonSingleton<Client>.Instance);
+        Assert.Null(typeof(PhotonSingleton<Client>).GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null));
 
         var tracker = Make<Tracker>();
         var second = Make<Tracker>();

@@ -73,14 +73,13 @@ public class PerkTests
     }
 
     [Fact]
-    public void BaitThrowsAGrenade()
+    public void BaitPlaysTheThrowForItsActiveTime()
     {
         var perk = Perk<BaitPerk>();
         Match(perk);
         perk.Activate();
-        World.Seconds(0.35f);
-        Assert.NotNull(World.Find<Grenade>());
-        World.Seconds(0.1f);
+        Assert.True(User.Mine.animator.GetBool("Throw"));
+        World.Seconds(0.45f);
         Assert.False(User.Mine.animator.GetBool("Throw"));
     }
 

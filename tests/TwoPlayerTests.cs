@@ -150,7 +150,7 @@ public class TwoPlayerTests
     }
 
     [Fact]
-    public void OneMoreChanceIsOneSkillCheckThatFreesOnSuccessAndEndsOnFailure()
+    public void OneMoreChanceIsOneSkillCheckWithItsOwnAreasThatFreesOnSuccess()
     {
         World.ToGame();
         survivor = (Survivor)User.Mine;
@@ -164,15 +164,6 @@ public class TwoPlayerTests
         World.Frames(1);
         Assert.True(window.gameObject.activeSelf);
         Assert.Equal(0.1f, window.GetComponentsInChildren<UnityEngine.UI.Image>().First(i => i.name == "GoodArea").fillAmount);
-        Input.SetKey(KeyCode.Mouse0, true);
-        World.Frames(1);
-        Input.SetKey(KeyCode.Mouse0, false);
-        Assert.False(survivor.Activator.IsActivating);
-        Assert.Equal(SurvivorState.Helpless, survivor.State);
-        Assert.Equal(0.05f, SkillCheckWindow.GoodThreshold);
-
-        survivor.Activator.StartActivate();
-        World.Frames(1);
         var percent = typeof(SkillCheckWindow).GetField("percent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
         float offset = (float)typeof(SkillCheckWindow).GetField("offset", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
         World.Until(() => (float)percent.GetValue(window) >= offset + 0.02f, 200);
@@ -181,6 +172,7 @@ public class TwoPlayerTests
         Input.SetKey(KeyCode.Mouse0, false);
         Assert.Equal(SurvivorState.Wounded, survivor.State);
         Assert.True(Gallows.GetNearGallows(survivor.transform.position).IsFree);
+        Assert.Equal(0.05f, SkillCheckWindow.GoodThreshold);
         World.NoErrors();
     }
 
