@@ -72,7 +72,6 @@ public class ActivatorManager : Photon.MonoBehaviour
 
     void Awake()
     {
-        PhotonUtility.Observe(this);
         Activators = new List<ActivatorObject>();
 
         for (int i = 0; i < _activators.Length; i++)
@@ -184,9 +183,5 @@ public class ActivatorManager : Photon.MonoBehaviour
         }
 
         activeActivator.EndActivate(target);
-    }
-
-    public virtual void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
-    {
     }
 }

@@ -123,8 +123,7 @@ namespace UnityEngine
     public class EllipsoidParticleEmitter : Component
     {
         public float minEnergy = 1, maxEnergy = 1;
-        public int particleCount { get; private set; }
-        public void ClearParticles() { particleCount = 0; }
+        public void ClearParticles() { }
     }
 
     public class Rigidbody : Component
@@ -133,7 +132,7 @@ namespace UnityEngine
     }
 
     [Flags]
-    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4, CollidedSides = 1, CollidedAbove = 2, CollidedBelow = 4 }
+    public enum CollisionFlags { None = 0, Sides = 1, Below = 4, CollidedBelow = 4 }
 
     public struct RaycastHit
     {

@@ -193,10 +193,6 @@ namespace UnityEngine
         public static Color black { get { return new Color(0, 0, 0); } }
         public static Color red { get { return new Color(1, 0, 0); } }
         public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f); } }
-        public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
-        public static bool operator !=(Color a, Color b) { return !(a == b); }
-        public override bool Equals(object o) { return o is Color c && c == this; }
-        public override int GetHashCode() { return r.GetHashCode() ^ g.GetHashCode() ^ b.GetHashCode(); }
     }
 
     [Serializable]
@@ -204,7 +200,7 @@ namespace UnityEngine
     {
         [SerializeField] int m_Mask;
 
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
+        public int value { get { return m_Mask; } }
 
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int value) { return new LayerMask { m_Mask = value }; }

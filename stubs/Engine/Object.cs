@@ -114,10 +114,9 @@ namespace UnityEngine
 
         public Transform transform { get { return gameObject.transform; } }
 
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+        public string tag { get { return gameObject.tag; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
@@ -190,8 +189,6 @@ namespace UnityEngine
 
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -215,8 +212,6 @@ namespace UnityEngine
                 return parent == null || parent.owner.activeInHierarchy;
             }
         }
-
-        public GameObject gameObject { get { return this; } }
 
         public void SetActive(bool value)
         {

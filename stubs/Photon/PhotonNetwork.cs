@@ -10,9 +10,9 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public enum ConnectionState { Disconnected, Connecting, Connected, Disconnecting, InitializingApplication }
+public enum ConnectionState { Disconnected, Connecting, Connected, Disconnecting }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered }
 
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
@@ -25,7 +25,6 @@ public class PhotonPlayer
 
 public class RoomInfo
 {
-    public string Name { get; internal set; }
     public int PlayerCount { get; internal set; }
     public byte MaxPlayers { get; internal set; }
 }
@@ -47,7 +46,7 @@ public struct PhotonMessageInfo { }
 public class PhotonStream
 {
     readonly Queue<object> data = new Queue<object>();
-    public bool isWriting { get; set; }
+    public bool isWriting { get; }
     public void SendNext(object obj) { data.Enqueue(obj); }
     public object ReceiveNext() { return data.Dequeue(); }
 }
@@ -108,10 +107,9 @@ public static class PhotonNetwork
         Later(() =>
         {
             if (!connected) return;
-            room = new Room { Name = roomName ?? Guid.NewGuid().ToString("N"), PlayerCount = 1, MaxPlayers = 1 };
+            room = new Room { PlayerCount = 1, MaxPlayers = 1 };
             local.ID = 1;
             joined = true;
-            Engine.SendToAll("OnCreatedRoom");
             Engine.SendToAll("OnJoinedRoom");
         });
         return true;
