@@ -169,9 +169,9 @@ public abstract class User : Photon.MonoBehaviour
         if (user is Survivor)
         {
             Survivor person = user as Survivor;
-            if (person.State == SurvivorState.Helpless && PhotonNetwork.isMasterClient && !Maniac.Kills.Contains(ID))
+            if (person.State == SurvivorState.Helpless && PhotonNetwork.isMasterClient && !Maniac.Kills.Contains(otherPlayer.ID))
             {
-                Maniac.Kills.Add(ID);
+                Maniac.Kills.Add(otherPlayer.ID);
             }
         }
         All.Remove(user);

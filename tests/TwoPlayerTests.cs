@@ -238,6 +238,18 @@ public class TwoPlayerTests
     }
 
     [Fact]
+    public void AHangedSurvivorWhosePlayerLeavesIsCountedAsAKillUnderHisID()
+    {
+        ManiacAndSurvivor(inRoom: true);
+        survivor.photonView.Set("owner", 2);
+        survivor.HangUp(maniac.ID);
+        Assert.Equal(SurvivorState.Helpless, survivor.State);
+        var leaver = new PhotonPlayer().Set("<ID>k__BackingField", 2);
+        Engine.SendToAll("OnPhotonPlayerDisconnected", leaver);
+        Assert.Equal(new[] { 2 }, Maniac.Kills);
+    }
+
+    [Fact]
     public void ManiacWinCountsHelplessSurvivorsAsKillsAndWinsWithMoreThanOne()
     {
         ManiacAndSurvivor(inRoom: true);
