@@ -34,7 +34,7 @@ namespace UnityEngine
         public static readonly List<Exception> Errors = new List<Exception>();
 
         /// <summary>Set by Application.Quit.</summary>
-        public static bool QuitRequested { get; internal set; }
+        public static bool QuitRequested { get; private set; }
 
         /// <summary>Called once a frame after Update, for the network stand-in.</summary>
         public static event Action OnFrame;
