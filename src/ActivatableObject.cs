@@ -196,7 +196,7 @@ public abstract class ActivatableObject : ScriptableObject, IActivatable, ITrans
 
                     if (Activating != null)
                     {
-                        Activating(ProgressRate * Time.deltaTime / FullProgress);
+                        Activating(ProgressRate * RateBonus * Time.deltaTime / FullProgress);
                     }
                 }     
             }

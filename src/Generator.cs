@@ -57,6 +57,7 @@ public class Generator : Photon.MonoBehaviour
     {
         if(!activated)
         {
+            activated = true;
             if(OnActivate != null)
                 OnActivate(this);
 
@@ -70,8 +71,7 @@ public class Generator : Photon.MonoBehaviour
         var s = _progress + value;
 
         if(s == FullProgress && _progress < FullProgress)
-            if(OnActivate != null)
-            OnActivate(this);
+            Activate();
 
         _progress = s;
     }

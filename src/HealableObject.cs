@@ -159,8 +159,7 @@ public class HealableObject : ActivatableObject
         {
             survivor.State = SurvivorState.Wounded;
         }
-
-        if (survivor.State == SurvivorState.Wounded)
+        else if (survivor.State == SurvivorState.Wounded)
         {
             survivor.State = SurvivorState.Healthy;
         }

@@ -68,11 +68,14 @@ public class ISeeYouPerk : PassivePerk
     }
     void XRayOff(Survivor sur1, Survivor sur2)
     {
+        sur1.GetComponent<XRayObject>().Deactivate();
+        sur2.GetComponent<XRayObject>().Deactivate();
         list.Remove(sur1.GetComponent<XRayObject>());
         list.Remove(sur2.GetComponent<XRayObject>());
     }
     void XRayOff(Survivor sur)
     {
+        sur.GetComponent<XRayObject>().Deactivate();
         list.Remove(sur.GetComponent<XRayObject>());
     }
 

@@ -92,9 +92,9 @@ public class Maniac : User
                 Invoke("UnlockDamage", 0.5f);
                 foreach (Survivor survivor in survivors)
                 {
-                    CoinSystem.AddPrizeBonus(5, 0);
                     if (survivor.State < SurvivorState.Incapacitated)
                     {
+                        CoinSystem.AddPrizeBonus(5, 0);
                         if (DoubleDamage)
                             survivor.DoubleDamage();
                         else

@@ -425,13 +425,14 @@ public class MoveController : Photon.MonoBehaviour
 
 	public void Slow(float koef)
 	{
-		// Any earlier slow is undone first so the saved defaults are the unslowed speeds. Walk and
-		// run then both become koef times the default walk speed, e.g. koef 0.5 gives 3 and 3.
-		// This overload has no timer and lasts until Unslow.
+		// Any earlier slow is undone first (its timer stopped) so the saved defaults are the unslowed
+		// speeds. Walk and run then both become koef times the default walk speed, e.g. koef 0.5
+		// gives 3 and 3. This overload has no timer and lasts until Unslow.
 		if (slowed)
 		{
 			walkSpeed = defaultWalkSpeed;
 			runSpeed = defaultRunSpeed;
+			StopCoroutine("SlowCoroutine");
 		}
 		defaultWalkSpeed = walkSpeed;
 		defaultRunSpeed = runSpeed;
@@ -447,6 +448,8 @@ public class MoveController : Photon.MonoBehaviour
 			walkSpeed = defaultWalkSpeed;
 			runSpeed = defaultRunSpeed;
 			slowed = false;
+			StopCoroutine("SlowCoroutine");
+			Flow = 1f;
 		}
 	}
 
@@ -555,6 +558,7 @@ public class MoveController : Photon.MonoBehaviour
 			yield return new WaitForEndOfFrame();
 			time += Time.deltaTime;
 		}
+		transform.rotation = endRotate;
 	}
 
 	/// <summary>

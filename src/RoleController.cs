@@ -81,13 +81,13 @@ public class RoleController : Singleton<RoleController>
 
     void UpdateState(Survivor surv)
     {
-        // The list stops a survivor from being counted twice. The win is scheduled 2 seconds later
-        // when the dead count equals the room's maximum minus one, e.g. 4 dead when the maximum is
-        // 5.
+        // The list stops a survivor from being counted twice. In a room the win is scheduled 2
+        // seconds later when the dead count equals the room's maximum minus one, e.g. 4 dead when
+        // the maximum is 5.
         if (surv.State == SurvivorState.Dead && !deadStatus.Contains(surv))
         {
             deadStatus.Add(surv);
-            if (deadStatus.Count == (PhotonNetwork.room.MaxPlayers - 1))
+            if (PhotonNetwork.inRoom && deadStatus.Count == (PhotonNetwork.room.MaxPlayers - 1))
             {
                 Invoke("ManiacWin", 2);
             }

@@ -31,12 +31,12 @@ public class Survivor : User
         set
         {
             _hp = value;
+            if (_hp < 0)
+                _hp = 0;
             if (OnUpdateHp != null)
             {
                 OnUpdateHp(this);
             }
-            if (_hp < 0)
-                _hp = 0;
             if (_hp == 0)
                 UpdateState((int)SurvivorState.Dead);
         }

@@ -31,16 +31,15 @@ public class XRayCamera : Photon.MonoBehaviour {
 
     protected virtual void Awake()
     {
+        camera = GetComponent<Camera>();
         if (_instance == null)
         {
-            // Only the first owned camera claims the instance, sets its mask and subscribes, so
-            // only that one has camera assigned.
+            // Only the first owned camera claims the instance, sets its mask and subscribes.
             if (!photonView.isMine && PhotonNetwork.inRoom)
             {
                 return;
             }
             _instance = this;
-            camera = GetComponent<Camera>();
             camera.cullingMask = Layer;
             XRayObject.OnUpdateAllLayer += SetAllLayerMask;
             camera.enabled = false;
@@ -62,8 +61,7 @@ public class XRayCamera : Photon.MonoBehaviour {
     public LayerMask Layer
     {
         get { return layer; }
-        // Setting Layer also applies it to the camera, which must already have been assigned in
-        // Awake.
+        // Setting Layer also applies it to the camera assigned in Awake.
         set { camera.cullingMask =  (int) (layer = value); }
     }
     public bool SeeAll = false;

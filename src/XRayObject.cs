@@ -1,7 +1,8 @@
 /*
  * Marks an object to be seen through walls. Activate moves every outlined renderer onto the layer
  * from Layer, enables the x-ray camera and switches MultiOutline to its outline materials.
- * Deactivate restores the saved layer and undoes both. A static list of enabled objects gives the
+ * Deactivate restores the saved layer and undoes both (the camera stays on while another object is
+ * activated). A static list of enabled objects gives the
  * combined mask AllLayer, which is broadcast through OnUpdateAllLayer. With autoActivate set,
  * enabling and disabling the component turn the effect on and off.
  */
@@ -53,7 +54,7 @@ public class XRayObject : MonoBehaviour {
 
     static void UpdateAllLayer()
     {
-        AllLayer = 0 - 1;
+        AllLayer = 0;
         // Each enabled object's mask is ORed in, then listeners such as XRayCamera receive the
         // result.
         foreach (var xRayObject in list)
@@ -131,7 +132,7 @@ public class XRayObject : MonoBehaviour {
     {
         if (isActivate)
         {
-            XRayCamera.Instance.camera.enabled = false;
+            XRayCamera.Instance.camera.enabled = list.Exists(x => x != this && x.isActivate);
             foreach (var comboOutliner in multiOutline.ComboOutliners)
             {
                 foreach (var renderer1 in comboOutliner.Renderers)

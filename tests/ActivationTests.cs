@@ -73,6 +73,28 @@ public class ActivationTests
         World.NoErrors();
     }
 
+    [Fact]
+    public void AGeneratorRepairedByAnotherPlayerRaisesOnActivateOnce()
+    {
+        World.ToRoomGame();
+        var generator = Object.FindObjectsOfType<Generator>()[0];
+        int count = 0;
+        System.Action<Generator> onActivate = g => count++;
+        Generator.OnActivate += onActivate;
+        try
+        {
+            generator.photonView.RPC("Activate", PhotonTargets.All);
+            generator.photonView.RPC("AddProgressRPC", PhotonTargets.All, generator.FullProgress);
+        }
+        finally
+        {
+            Generator.OnActivate -= onActivate;
+        }
+        Assert.Equal(1, count);
+        Assert.Equal(4, RoleController.NeedGeneratorCount);
+        Assert.True(generator.light.enabled);
+    }
+
     /// <summary>Repairs until the skill check opens, clicks at the given point of the sweep, and gives the
     /// progress change as a part of the progress before the click.</summary>
     static float SkillCheck(float progress, System.Func<float, float> clickAt)

@@ -226,6 +226,10 @@ public class PerkTests
         World.Frames(2);
         Assert.True(healer.GetComponent<XRayObject>().IsActivate);
         Assert.True(patient.GetComponent<XRayObject>().IsActivate);
+        patient.GetComponent<ActivatableManager>().StopActivate(heal, healer.Activator.activeActivator);
+        World.Frames(2);
+        Assert.False(healer.GetComponent<XRayObject>().IsActivate);
+        Assert.False(patient.GetComponent<XRayObject>().IsActivate);
     }
 
     [Fact]

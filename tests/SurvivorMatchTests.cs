@@ -246,6 +246,22 @@ public class SurvivorMatchTests
         Assert.Same(GameAssets.DefaultMaterial, renderer.material);
         Assert.False(renderer.GetComponent<OutlineTransparent>().enabled);
         Assert.False(XRayCamera.Instance.camera.enabled);
+
+        xRay.Layer = xRay.Layer;
+        Assert.Equal((1 << Prefabs.XRayGeneratorLayer) | (1 << Prefabs.XRaySurvivorLayer), XRayObject.AllLayer.value);
+        var other = Object.FindObjectsOfType<Generator>()[1].GetComponent<XRayObject>();
+        xRay.Activate();
+        other.Activate();
+        other.Deactivate();
+        Assert.True(XRayCamera.Instance.camera.enabled);
+        xRay.Deactivate();
+        Assert.False(XRayCamera.Instance.camera.enabled);
+
+        var second = new GameObject("Second XRayCamera");
+        second.AddComponent<Camera>();
+        second.AddComponent<XRayCamera>().SeeAll = true;
+        World.Frames(1);
+        Assert.Equal(XRayObject.AllLayer.value, second.GetComponent<Camera>().cullingMask);
         World.NoErrors();
     }
 

@@ -63,13 +63,19 @@ public class TwoPlayerTests
     }
 
     [Fact]
-    public void DoubleDamageDownsAHealthySurvivorAtOnce()
+    public void DoubleDamageDownsAHealthySurvivorAtOnceAndTheNextHitPaysOnlyForTheOneItHurts()
     {
         ManiacAndSurvivor();
         maniac.DoubleDamage = true;
         Attack();
         Assert.Equal(SurvivorState.Сreepy, survivor.State);
         Assert.False(maniac.DoubleDamage);
+
+        var second = World.Spawn<Survivor>("Prefabs/Bouncer", new Vector3(20, 0, 20.5f));
+        World.Frames(2);
+        maniac.Damage();
+        Assert.Equal(SurvivorState.Wounded, second.State);
+        Assert.Equal(10, CoinSystem.Prize.SS, 0);
         World.NoErrors();
     }
 
@@ -196,6 +202,12 @@ public class TwoPlayerTests
         survivor.Act();
         World.Until(() => patient.State == SurvivorState.Healthy, 1000);
         Assert.Equal(SurvivorState.Wounded, survivor.State);
+
+        patient.State = SurvivorState.Сreepy;
+        World.Frames(2);
+        survivor.Act();
+        World.Until(() => patient.State != SurvivorState.Сreepy, 1000);
+        Assert.Equal(SurvivorState.Wounded, patient.State);
         World.NoErrors();
     }
 
@@ -291,6 +303,21 @@ public class TwoPlayerTests
         Assert.True(World.Find<FinalWindow>().gameObject.activeSelf);
         World.Click("Exit");
         World.Until(() => World.Scene == "Main", 200);
+        World.NoErrors();
+    }
+
+    [Fact]
+    public void OfflineASurvivorsDeathEndsTheRoundSixSecondsLater()
+    {
+        World.ToGame();
+        // A RoleController that wakes after the user is made subscribes to him at once.
+        Object.DestroyImmediate(RoleController.Instance.gameObject);
+        new GameObject("RoleController").AddComponent<RoleController>();
+        ((Survivor)User.Mine).HP = 0;
+        World.Seconds(5.9f);
+        Assert.False(RoleController.Finish);
+        World.Seconds(0.2f);
+        Assert.True(RoleController.Finish);
         World.NoErrors();
     }
 
