@@ -66,7 +66,7 @@ public class Girl2D : MonoBehaviour {
 		}
 	}
 
-	void OnMouseOver()
+	void OnMouseEnter()
 	{
 		m_SprRdr.material = m_MatOutline;
 	}

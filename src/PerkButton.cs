@@ -64,6 +64,7 @@ public class PerkButton : MonoBehaviour {
             {
                 StateImage.sprite = SpriteAvailable;
                 PerkImage.sprite = Perk.SpriteNotAvailable;
+                button.interactable = false;
             }
         }
     }

@@ -309,6 +309,7 @@ public class PerkSystem : ScriptableObject
             {
                 selectedIdx[i] = PlayerPrefs.GetInt("selectedIdx" + i + name) == 1;
             }
+            Select(i, selectedIdx[i]);
         }
     }
 

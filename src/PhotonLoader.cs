@@ -87,10 +87,10 @@ public class PhotonLoader : PhotonSingleton <PhotonLoader>
 
     public static void LoadLevelPhotonAll(int nextSceneID)
     {
-        PhotonLoader.Instance.LoadLevel(SceneManager.GetSceneByBuildIndex(nextSceneID).name);
+        PhotonLoader.Instance.LoadLevel(System.IO.Path.GetFileNameWithoutExtension(SceneUtility.GetScenePathByBuildIndex(nextSceneID)));
         if (PhotonNetwork.inRoom)
         {
-        	PhotonLoader.Instance.photonView.RPC("LoadLevel", PhotonTargets.Others, SceneManager.GetSceneByBuildIndex(nextSceneID).name);
+        	PhotonLoader.Instance.photonView.RPC("LoadLevel", PhotonTargets.Others, System.IO.Path.GetFileNameWithoutExtension(SceneUtility.GetScenePathByBuildIndex(nextSceneID)));
         }
     }
     public static void LoadLevelPhoton(string nextSceneName)
@@ -139,7 +139,7 @@ public class PhotonLoader : PhotonSingleton <PhotonLoader>
         currentOperation = SceneManager.LoadSceneAsync(PhotonLoader.NextSceneName);
         currentOperation.allowSceneActivation = false;
 
-        while (currentOperation.progress == 0.9f)
+        while (currentOperation.progress < 0.9f)
         {
             yield return new WaitForEndOfFrame();
         }

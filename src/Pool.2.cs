@@ -2,7 +2,7 @@
  * Keeps a list of copies of one prefab component and hands them out by reactivating them, growing
  * the list when every copy is in use. Awake builds the list, so no GetObject overload may be
  * called before it runs. A copy is given back by deactivating its GameObject, and DestroyAll
- * destroys every copy's GameObject.
+ * destroys every copy's GameObject and empties the list.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -109,5 +109,6 @@ public class Pool<T> : MonoBehaviour, IPool<T>
         {
             Destroy(Instances[i].gameObject);
         }
+        Instances.Clear();
     }
 }

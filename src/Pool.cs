@@ -89,5 +89,6 @@ public sealed class Pool : MonoBehaviour, IPool, IPool<GameObject>
         {
             Destroy(Instances[i]);
         }
+        Instances.Clear();
     }
 }

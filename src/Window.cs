@@ -90,6 +90,7 @@ public class Window : MonoBehaviour
                 catch
                 {
                     Windows.Remove(Windows[i]);
+                    i--;
                     continue;
                 }
                 return Windows[i] as T;

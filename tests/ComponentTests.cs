@@ -154,7 +154,7 @@ public class ComponentTests
             girl.m_OutlineOnly = true;
         });
         World.Frames(1);
-        girl.SendMessage("OnMouseOver");
+        girl.SendMessage("OnMouseEnter");
         World.Frames(1);
         Assert.Equal(3, girl.GetComponent<Animator>().GetInteger("Direction"));
         Assert.True(outline.IsKeywordEnabled("OUTLINE_ONLY"));

@@ -143,6 +143,9 @@ public class MenuTests
         perks.Load();
         Assert.True(perks.IsLeftSelected(0));
 
+        World.Start(keepPrefs: true);
+        GameAssets.Survivors[0].perks.Load();
+        Assert.Same(GameAssets.Survivors[0].perks.PerkA1.Current, GameAssets.Survivors[0].perks.ActivePerks[0]);
         World.ToPersonScreen(keepPrefs: true);
         perks = GameAssets.Survivors[0].perks;
         Assert.Equal(25, CoinSystem.Bank.SS);

@@ -131,9 +131,9 @@ namespace UnityEngine
                 cam.owner.SendMessage("OnPostRender");
             }
             ResumeCoroutines(true);
+            SceneManager.Step();
             var due = destroyQueue.Where(d => d.Item2 <= Time.time + 1e-4f).ToList();
             foreach (var d in due) { destroyQueue.Remove(d); if (!d.Item1.destroyed) DestroyNow(d.Item1); }
-            SceneManager.Step();
             Input.EndFrame();
         }
 

@@ -15,9 +15,10 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() { return GetSceneByBuildIndex(Engine.currentScene); }
 
+        /// <summary>Valid (named) only for the loaded scene.</summary>
         public static Scene GetSceneByBuildIndex(int buildIndex)
         {
-            bool known = buildIndex >= 0 && buildIndex < Engine.scenes.Count;
+            bool known = buildIndex >= 0 && buildIndex < Engine.scenes.Count && buildIndex == Engine.currentScene;
             return new Scene { name = known ? Engine.scenes[buildIndex].Item1 : null };
         }
 
@@ -69,6 +70,15 @@ namespace UnityEngine.SceneManagement
             Engine.UnloadScene();
             Engine.currentScene = index;
             Engine.Build(Engine.scenes[index].Item2);
+        }
+    }
+
+    public static class SceneUtility
+    {
+        /// <summary>The path of a scene in the build order, loaded or not; empty for an unknown index.</summary>
+        public static string GetScenePathByBuildIndex(int buildIndex)
+        {
+            return buildIndex >= 0 && buildIndex < Engine.scenes.Count ? "Assets/Scenes/" + Engine.scenes[buildIndex].Item1 + ".unity" : "";
         }
     }
 }
