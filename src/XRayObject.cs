@@ -2,9 +2,9 @@
  * Marks an object to be seen through walls. Activate moves every outlined renderer onto the layer
  * from Layer, enables the x-ray camera and switches MultiOutline to its outline materials.
  * Deactivate restores the saved layer and undoes both (the camera stays on while another object is
- * activated). A static list of enabled objects gives the
- * combined mask AllLayer, which is broadcast through OnUpdateAllLayer. With autoActivate set,
- * enabling and disabling the component turn the effect on and off.
+ * activated). A static list of enabled objects gives the combined mask AllLayer, which is
+ * broadcast through OnUpdateAllLayer. With autoActivate set, enabling and disabling the component
+ * turn the effect on and off.
  */
 using System;
 using System.Collections.Generic;
