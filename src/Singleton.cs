@@ -1,48 +1,22 @@
 /*
- * Gives each MonoBehaviour subclass one shared instance: Instance finds an existing one in the
- * scene or creates a GameObject for it, and Awake registers the first instance and destroys later
- * duplicate components. The instance survives scene loads unless a subclass overrides DontDestroy
- * to false, and OnDestroy clears the slot so the next Instance access searches again.
+ * Allows one live component per concrete subclass through a static dictionary keyed by runtime
+ * type: the first to wake is registered, later ones of that type destroy themselves, and the
+ * registered one unregisters when destroyed.
  */
 using UnityEngine;
+using System.Collections.Generic;
+using System;
 
-public abstract class Singleton<T> : MonoBehaviour where T : Singleton<T>
+public abstract class Singleton : MonoBehaviour
 {
-    protected virtual bool DontDestroy
-    {
-        get { return true; }
-    }
     protected Singleton() { }
-
-    private static T _instance;
-    public static T Instance
-    {
-        get
-        {
-            if (_instance == null)
-            {
-                _instance = FindObjectOfType<T>();
-                if (_instance == null)
-                {
-                    _instance = new GameObject(typeof(T).ToString()).AddComponent<T>();
-                }
-
-                if (_instance.DontDestroy)
-                    DontDestroyOnLoad(_instance);
-            }
-            return _instance;
-        }
-    }
-
     protected virtual void Awake()
     {
-        if (_instance == null)
+        if (!dictionary.ContainsKey((GetType())))
         {
-            _instance = GetComponent<T>();
-            if (_instance.DontDestroy)
-                DontDestroyOnLoad(_instance);
+            dictionary.Add(GetType(), this);
         }
-        else if (_instance != this)
+        else if (dictionary[GetType()] != this)
         {
             Destroy(this);
         }
@@ -50,9 +24,11 @@ public abstract class Singleton<T> : MonoBehaviour where T : Singleton<T>
 
     protected virtual void OnDestroy()
     {
-        if (_instance == this)
+        if (dictionary[GetType()] == this)
         {
-            _instance = null;
+            dictionary.Remove(GetType());
         }
     }
+
+    static Dictionary<Type, Singleton> dictionary = new Dictionary<Type, Singleton>();
 }
