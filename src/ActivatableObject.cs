@@ -9,10 +9,10 @@ public abstract class ActivatableObject : ScriptableObject, IActivatable, ITrans
     bool needCheck;
 
     public abstract string Name { get; }
-    public abstract int Pririty { get; }
+    public abstract int Priority { get; }
     public abstract float FullProgress { get; }
     public abstract float Progress { get; set; }
-    public abstract bool CanAcivate(IActivator user);
+    public abstract bool CanActivate(IActivator user);
     public abstract void ResetItem();
     public abstract Vector3[] PositionsByActivate { get; }
 

@@ -2,8 +2,8 @@
  * The user's side of the activation system, the twin of ActivatableManager. It instantiates the
  * serialized ActivatorObjects and keeps in each one's targets the activatables in reach: those of
  * every ActivatableManager whose collider overlaps the user's trigger, plus the user's own.
- * Target is the reachable activatable with the highest Pririty that accepts the active activator
- * and CanAcivate; StartActivate starts it through its manager, shows ActivableWindow when it has
+ * Target is the reachable activatable with the highest Priority that accepts the active activator
+ * and CanActivate; StartActivate starts it through its manager, shows ActivableWindow when it has
  * a progress bar, turns the user toward it and stands him at its nearest PositionsByActivate
  * point. StopActivate ends the activation and hides the window.
  */
@@ -60,7 +60,7 @@ public class ActivatorManager : Photon.MonoBehaviour
                 if (act == null || act.Manager == null || !act.ActivatorTypes.Contains(activeActivator.GetType()))
                     continue;
 
-                if (act.CanAcivate(activeActivator) && (target == null || act.Pririty > target.Pririty))
+                if (act.CanActivate(activeActivator) && (target == null || act.Priority > target.Priority))
                 {
                     target = act;
                 }

@@ -1,7 +1,7 @@
 /*
  * What a user activates with: the ActivatorManager on the user instantiates one per serialized
  * asset. The concrete type (SurvivorActivatorObject, ManiacActivatorObject) is what an
- * ActivatableObject's ActivatorTypes and CanAcivate accept. targets holds the activatables in
+ * ActivatableObject's ActivatorTypes and CanActivate accept. targets holds the activatables in
  * reach; IsActivating holds while the manager activates one of them, and OnEndActivate reports
  * the end of each activation.
  */

@@ -15,7 +15,7 @@ public class DoorLeverObject : ActivatableObject
         }
     }
 
-    public override int Pririty
+    public override int Priority
     {
         get
         {
@@ -131,7 +131,7 @@ public class DoorLeverObject : ActivatableObject
         }
     }
 
-    public override bool CanAcivate(IActivator user)
+    public override bool CanActivate(IActivator user)
     {
         return DoorLever.CanOpen && doorLever.Progress < doorLever.FullProgress && user is SurvivorActivatorObject;
     }

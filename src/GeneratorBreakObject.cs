@@ -15,7 +15,7 @@ public class GeneratorBreakObject : ActivatableObject
         }
     }
 
-    public override int Pririty
+    public override int Priority
     {
         get
         {
@@ -120,7 +120,7 @@ public class GeneratorBreakObject : ActivatableObject
         }
     }
 
-    public override bool CanAcivate(IActivator user)
+    public override bool CanActivate(IActivator user)
     {
         return generator.Progress < generator.FullProgress && generator.Progress > 0 && user is ManiacActivatorObject && RoleController.NeedGeneratorCount > 0;
     }

@@ -15,7 +15,7 @@ public class GeneratorRepairObject : ActivatableObject
         }
     }
 
-    public override int Pririty
+    public override int Priority
     {
         get
         {
@@ -130,7 +130,7 @@ public class GeneratorRepairObject : ActivatableObject
         }
     }
 
-    public override bool CanAcivate(IActivator user)
+    public override bool CanActivate(IActivator user)
     {
         return Progress < FullProgress && user is SurvivorActivatorObject && RoleController.NeedGeneratorCount > 0;
     }

@@ -15,7 +15,7 @@ public class HangUpHelpObject : ActivatableObject
         }
     }
 
-    public override int Pririty
+    public override int Priority
     {
         get
         {
@@ -120,7 +120,7 @@ public class HangUpHelpObject : ActivatableObject
         }
     }
 
-    public override bool CanAcivate(IActivator user)
+    public override bool CanActivate(IActivator user)
     {
         if (user is ActivatorObject && (user as ActivatorObject).Manager.gameObject == survivor.gameObject)
         {

@@ -15,7 +15,7 @@ public class HangUpManObject : ActivatableObject
         }
     }
 
-    public override int Pririty
+    public override int Priority
     {
         get
         {
@@ -120,7 +120,7 @@ public class HangUpManObject : ActivatableObject
         }
     }
 
-    public override bool CanAcivate(IActivator user)
+    public override bool CanActivate(IActivator user)
     {
         return Gallows.HaveFreeGallows() && survivor.State == SurvivorState.Сreepy;
     }

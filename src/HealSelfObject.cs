@@ -18,7 +18,7 @@ public class HealSelfObject : ActivatableObject
         }
     }
 
-    public override int Pririty
+    public override int Priority
     {
         get
         {
@@ -123,7 +123,7 @@ public class HealSelfObject : ActivatableObject
         }
     }
 
-    public override bool CanAcivate(IActivator user)
+    public override bool CanActivate(IActivator user)
     {
         if (!(user is ActivatorObject) || (user as ActivatorObject).Manager.gameObject != survivor.gameObject)
         {

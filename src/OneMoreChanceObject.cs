@@ -26,7 +26,7 @@ public class OneMoreChanceObject : ActivatableObject
         }
     }
 
-    public override int Pririty
+    public override int Priority
     {
         get
         {
@@ -139,7 +139,7 @@ public class OneMoreChanceObject : ActivatableObject
         }
     }
 
-    public override bool CanAcivate(IActivator user)
+    public override bool CanActivate(IActivator user)
     {
         if (!(user is ActivatorObject) || (user as ActivatorObject).Manager.gameObject != survivor.gameObject)
         {

@@ -135,11 +135,11 @@ public class ActivationTests
         var own = survivor.Activator.activeActivator;
         var other = World.Spawn<Survivor>("Prefabs/Bouncer", new Vector3(30, 0, 30)).Activator.activeActivator;
         survivor.State = SurvivorState.Wounded;
-        Assert.False(healSelf.CanAcivate(own));
+        Assert.False(healSelf.CanActivate(own));
         HealSelfObject.CanHealSelf = true;
-        Assert.False(healSelf.CanAcivate(other));
+        Assert.False(healSelf.CanActivate(other));
         survivor.State = SurvivorState.Healthy;
-        Assert.False(healSelf.CanAcivate(own));
+        Assert.False(healSelf.CanActivate(own));
     }
 
     [Fact]
@@ -150,10 +150,10 @@ public class ActivationTests
         var own = survivor.Activator.activeActivator;
         var other = World.Spawn<Survivor>("Prefabs/Bouncer", new Vector3(30, 0, 30)).Activator.activeActivator;
         survivor.State = SurvivorState.Helpless;
-        Assert.False(chance.CanAcivate(own));
+        Assert.False(chance.CanActivate(own));
         OneMoreChanceObject.OneMoreChance = true;
-        Assert.False(chance.CanAcivate(other));
+        Assert.False(chance.CanActivate(other));
         survivor.State = SurvivorState.Сreepy;
-        Assert.False(chance.CanAcivate(own));
+        Assert.False(chance.CanActivate(own));
     }
 }
