@@ -159,17 +159,17 @@ public class ActivatableManager : Photon.MonoBehaviour
         Activatables[ID].UnlockCheck();
     }
 
-    public void RPC(ActivatableObject activatable ,PhotonTargets targetPlayer, string MetodName, params object[] Params)
+    public void RPC(ActivatableObject activatable ,PhotonTargets targetPlayer, string MethodName, params object[] Params)
     {
-        photonView.RPC("InvokeRPC", targetPlayer, GetActivableID(activatable), MetodName, Params);
+        photonView.RPC("InvokeRPC", targetPlayer, GetActivableID(activatable), MethodName, Params);
     }
 
     [PunRPC]
-    internal void InvokeRPC(int ID,string MetodName, params object[] Params)
+    internal void InvokeRPC(int ID,string MethodName, params object[] Params)
     {
         if (!IsValidID(ID)) return;
-        if (!IsRpcMethod(Activatables[ID], MetodName)) return;
-        Reflection.InvokeMetod(Activatables[ID], MetodName, Params);
+        if (!IsRpcMethod(Activatables[ID], MethodName)) return;
+        Reflection.InvokeMethod(Activatables[ID], MethodName, Params);
     }
 
     private bool IsValidID(int ID)

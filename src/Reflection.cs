@@ -8,18 +8,18 @@ using UnityEngine;
 
 public class Reflection
 {
-    public static Action GetMetodAction(object Object, string MetodName)
+    public static Action GetMethodAction(object Object, string MethodName)
     {
         return (new Action(() =>
         {
-            Object.GetType().GetMethod(MetodName).Invoke(Object, null);
+            Object.GetType().GetMethod(MethodName).Invoke(Object, null);
 
         }));
     }
 
-    public static void InvokeMetod(object Object, string MetodName, params object[] Params)
+    public static void InvokeMethod(object Object, string MethodName, params object[] Params)
     {
-        Object.GetType().GetMethod(MetodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(Object, Params);
+        Object.GetType().GetMethod(MethodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(Object, Params);
     }
 
 }
