@@ -33,7 +33,7 @@ public class GameController : Photon.MonoBehaviour {
 
     IEnumerator WaitPlayers () 
     {
-        yield return PhotonLoader.SyncCoroitine();
+        yield return PhotonLoader.SyncCoroutine();
 
         if (PhotonNetwork.isMasterClient)
         {

@@ -57,10 +57,10 @@ public class Loader : Singleton<Loader>
     {
         Loader.NextSceneID = nextSceneID;
         Instance.StopAllCoroutines();
-        Instance.StartCoroutine("AsuncLoad");
+        Instance.StartCoroutine("AsyncLoad");
     }
 
-    IEnumerator AsuncLoad ()
+    IEnumerator AsyncLoad ()
     {
         yield return null;
 

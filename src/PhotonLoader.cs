@@ -105,7 +105,7 @@ public class PhotonLoader : PhotonSingleton <PhotonLoader>
         this.Window.SetActive(true);
         PhotonLoader.NextSceneName = nextSceneName;
         Instance.StopAllCoroutines();
-        Instance.StartCoroutine("AsuncLoadPhoton");
+        Instance.StartCoroutine("AsyncLoadPhoton");
     }
     [PunRPC]
     internal void NotifyState(int playerID, string nextState, bool loaded)
@@ -122,7 +122,7 @@ public class PhotonLoader : PhotonSingleton <PhotonLoader>
             PlayerSceneDetection[playerID] = state;
         }
     }
-    IEnumerator AsuncLoadPhoton ()
+    IEnumerator AsyncLoadPhoton ()
     {
         IsLoading = true;
         yield return new WaitForEndOfFrame();
@@ -148,7 +148,7 @@ public class PhotonLoader : PhotonSingleton <PhotonLoader>
         IsLoading = false;
     }
 
-    public static IEnumerator SyncCoroitine()
+    public static IEnumerator SyncCoroutine()
     {
         Instance.photonView.RPC("NotifyState", PhotonTargets.AllBuffered, PhotonNetwork.player.ID, PhotonLoader.NextSceneName, true);
 
@@ -159,10 +159,10 @@ public class PhotonLoader : PhotonSingleton <PhotonLoader>
         
         if (OnLoaded != null) OnLoaded();
 
-        Instance.StartCoroutine("OffWindowCoroitune");
+        Instance.StartCoroutine("OffWindowCoroutine");
     }
 
-    IEnumerator OffWindowCoroitune ()
+    IEnumerator OffWindowCoroutine ()
     {
         while (User.All.Count != PhotonNetwork.room.PlayerCount)
         {
