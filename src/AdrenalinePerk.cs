@@ -5,7 +5,7 @@ public class AdrenalinePerk : PassivePerk
 {
     [SerializeField]
     private float time = 2;
-    private float defoultRunSpeed = 0;
+    private float defaultRunSpeed = 0;
     private float upgradeRunSpeed = 0;
 
     public override float PassiveTime { get { return time; } }
@@ -18,14 +18,14 @@ public class AdrenalinePerk : PassivePerk
 
     protected override void BeginPassiveAction()
     {
-        defoultRunSpeed = MoveController.Mine.runSpeed;
-        upgradeRunSpeed = defoultRunSpeed * 2.5f;
+        defaultRunSpeed = MoveController.Mine.runSpeed;
+        upgradeRunSpeed = defaultRunSpeed * 2.5f;
         MoveController.Mine.runSpeed = upgradeRunSpeed;
     }
 
     protected override void EndPassiveAction()
     {
-        MoveController.Mine.runSpeed = defoultRunSpeed;
+        MoveController.Mine.runSpeed = defaultRunSpeed;
     }
 
     protected override void Init()

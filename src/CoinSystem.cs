@@ -18,8 +18,8 @@ public static class CoinSystem
         set
         {
             bank = value;
-            if(UpdateCoint != null)
-                UpdateCoint(bank);
+            if(UpdateCoin != null)
+                UpdateCoin(bank);
         }
     }
 
@@ -29,8 +29,8 @@ public static class CoinSystem
         set
         {
             bank.SS = value;
-            if(UpdateCoint != null)
-                UpdateCoint(bank);
+            if(UpdateCoin != null)
+                UpdateCoin(bank);
         }
     }
 
@@ -40,8 +40,8 @@ public static class CoinSystem
         set
         {
             bank.SE = value;
-            if(UpdateCoint != null)
-                UpdateCoint(bank);
+            if(UpdateCoin != null)
+                UpdateCoin(bank);
         }
     }
 
@@ -53,7 +53,7 @@ public static class CoinSystem
 
     public static float Reward { get; set; }
 
-    public static event Action<Coin> UpdateCoint;
+    public static event Action<Coin> UpdateCoin;
 
     public static void Reset()
     {

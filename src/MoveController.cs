@@ -64,7 +64,7 @@ public class MoveController : Photon.MonoBehaviour
 
 	private float defaultHeight;
 
-	private Vector3 defoultCenter;
+	private Vector3 defaultCenter;
 
 	private float rayDistance;
 
@@ -198,7 +198,7 @@ public class MoveController : Photon.MonoBehaviour
 		Flow = 1f;
 		Horizontal = 0f;
 		defaultHeight = controller.height;
-		defoultCenter = controller.center;
+		defaultCenter = controller.center;
 		// Crouch height is kept at least the capsule diameter; e.g. radius 0.5 with crouchHeight
 		// 0.6 gives 1, while crouchHeight 1.2 stays 1.2.
 		minCrouchHeight = ((crouchHeight > controller.radius * 2f) ? crouchHeight : (controller.radius * 2f));
@@ -362,7 +362,7 @@ public class MoveController : Photon.MonoBehaviour
 			{
 				// Standing back up happens only when the upward sphere cast finds no ceiling;
 				// otherwise the collider keeps its current shape.
-				controller.center = Vector3.Lerp(controller.center, defoultCenter, 15f * Time.deltaTime);
+				controller.center = Vector3.Lerp(controller.center, defaultCenter, 15f * Time.deltaTime);
 				controller.height = Mathf.Lerp(controller.height, defaultHeight, 15f * Time.deltaTime);
 			}
 		}

@@ -40,10 +40,10 @@ public class PerkDescripter : MonoBehaviour {
     private void LateUpdate()
     {
         if (needUpdate)
-            UpdateDescriper();
+            UpdateDescripter();
     }
 
-    public void UpdateDescriper()
+    public void UpdateDescripter()
     {
         //Перк
         if (PerkSprite != null)

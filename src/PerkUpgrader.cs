@@ -205,11 +205,11 @@ public class PerkUpgrader : MonoBehaviour
     {
         selectedRank = rank;
         selectedLeft = left;
-        UpdatePerkDiscription();
+        UpdatePerkDescription();
         UpdateWindow();
     }
 
-    void UpdatePerkDiscription()
+    void UpdatePerkDescription()
     {
         if (Perks.GetPerkEvo(selectedRank, selectedLeft).OpenLevel > 0)
         {
@@ -240,7 +240,7 @@ public class PerkUpgrader : MonoBehaviour
                 UpdateButton.interactable = Perks.CanUpgradePerk(selectedRank, selectedLeft);
                 UpdateButton.gameObject.SetActive(true);
                 UpdateButton.onClick.RemoveAllListeners();
-                UpdateButton.onClick.AddListener(() => { perks.Upgrade(selectedRank, selectedLeft); UpdatePerkDiscription(); UpdateWindow(); });
+                UpdateButton.onClick.AddListener(() => { perks.Upgrade(selectedRank, selectedLeft); UpdatePerkDescription(); UpdateWindow(); });
             }
         }
     }

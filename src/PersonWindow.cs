@@ -2,7 +2,7 @@
  * Character-selection screen: it keeps one preview model per survivor and per hunter and shows one
  * at a time with its translated name, description and perks. The player can cycle through them,
  * switch side, go back or confirm. The chosen side lives in userInfo.ManiacMod and the current
- * index in activNumber, and both decide which array and dictionary Show and Finish read. Opening
+ * index in activeNumber, and both decide which array and dictionary Show and Finish read. Opening
  * the window resets the camera, subscribes to bank changes and shows index 0; closing it
  * unsubscribes and hides the model. A rewarded video grants 100 coins and starts a ten-minute
  * cooldown on the bonus button.
@@ -62,7 +62,7 @@ public class PersonWindow : Window
     /// <summary>
     /// Index into the array of the current side; Finish reads it to pick the confirmed person.
     /// </summary>
-    private int activNumber;
+    private int activeNumber;
 
     /// <summary>
     /// Keys are array indices, so Show can look up the model and the matching data entry with the
@@ -107,7 +107,7 @@ public class PersonWindow : Window
         cameraMoving.SetPosition(0);
         // Unsubscribed in OnDisable so a hidden window stops receiving bank updates; the direct
         // call then fills the text right away.
-        CoinSystem.UpdateCoint += UpdateBank;
+        CoinSystem.UpdateCoin += UpdateBank;
         UpdateBank(CoinSystem.Bank);
 
         UpdateWindow();
@@ -116,7 +116,7 @@ public class PersonWindow : Window
 
     void OnDisable()
     {
-        CoinSystem.UpdateCoint -= UpdateBank;
+        CoinSystem.UpdateCoin -= UpdateBank;
         if (activeObj != null)
         {
             activeObj.SetActive(false);
@@ -165,7 +165,7 @@ public class PersonWindow : Window
         }
 
         PersonInfo info = new PersonInfo();
-        activNumber = numberSkin;
+        activeNumber = numberSkin;
         if (activeObj != null)
         {
             activeObj.SetActive(false);
@@ -213,11 +213,11 @@ public class PersonWindow : Window
         if (ManiacMod)
         {
             // The selected data is stored on userInfo before ClientWindow opens.
-            userInfo.Person = maniacs[activNumber].data;
+            userInfo.Person = maniacs[activeNumber].data;
         }
         else
         {
-            userInfo.Person = survivors[activNumber].data;
+            userInfo.Person = survivors[activeNumber].data;
         }
         Window.Show<ClientWindow>();
         Hide();
@@ -225,33 +225,33 @@ public class PersonWindow : Window
 
     public void NextPerson()
     {
-        activNumber++;
+        activeNumber++;
         // Wraps forward: with three survivors, Next from index 2 goes to 0.
-        if ((ManiacMod && activNumber >= maniacs.Length) ||
-            (!ManiacMod && activNumber >= survivors.Length))
+        if ((ManiacMod && activeNumber >= maniacs.Length) ||
+            (!ManiacMod && activeNumber >= survivors.Length))
         {
-            activNumber = 0;
+            activeNumber = 0;
         }
 
-        Show(activNumber);
+        Show(activeNumber);
     }
 
     public void PrevPerson()
     {
-        activNumber--;
-        if (activNumber < 0)
+        activeNumber--;
+        if (activeNumber < 0)
         {
             // Wraps back: with three survivors, Prev from index 0 goes to 2.
-            activNumber = ManiacMod ? maniacs.Length - 1 : survivors.Length - 1;
+            activeNumber = ManiacMod ? maniacs.Length - 1 : survivors.Length - 1;
         }
-        Show(activNumber);
+        Show(activeNumber);
     }
 
     #region BonusCoin
 
     private const string placementId = "rewardedVideo";
     private static float bonusTime;
-    private static float detlaBonusTime = 600.0f;
+    private static float deltaBonusTime = 600.0f;
 
     public void GetBonus()
     {
@@ -270,7 +270,7 @@ public class PersonWindow : Window
             CoinSystem.AddPrize(100, 0);
             CoinSystem.ReceivePrize();
             CoinSystem.Save();
-            bonusTime = Time.time + detlaBonusTime;
+            bonusTime = Time.time + deltaBonusTime;
             BonusButton.gameObject.SetActive(false);
             Debug.Log("Video completed - Offer a reward to the player");
         }

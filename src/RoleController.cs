@@ -47,12 +47,12 @@ public class RoleController : Singleton<RoleController>
         Finish = false;
         StartCoroutine("LoadUser");
         ActiveGeneratorCount = 0;
-        Generator.OnActivate += UpdaetGenerator;
+        Generator.OnActivate += UpdateGenerator;
     }
 
     protected override void OnDestroy()
     {
-        Generator.OnActivate -= UpdaetGenerator;
+        Generator.OnActivate -= UpdateGenerator;
         base.OnDestroy();
     }
 
@@ -108,24 +108,24 @@ public class RoleController : Singleton<RoleController>
         {
             if(user!=null && user is Survivor)
             {
-                SurvivorState curent = (user as Survivor).State;
-                lower &= (curent == SurvivorState.Dead ||
-                         curent == SurvivorState.Helpless ||
-                         curent == SurvivorState.Disconnect || 
-                         curent == SurvivorState.Free );
+                SurvivorState current = (user as Survivor).State;
+                lower &= (current == SurvivorState.Dead ||
+                         current == SurvivorState.Helpless ||
+                         current == SurvivorState.Disconnect || 
+                         current == SurvivorState.Free );
             }
         }
         return lower;
     }
 
-    List<Generator> activGenerator = new List<Generator>();
+    List<Generator> activeGenerators = new List<Generator>();
 
-    void UpdaetGenerator(Generator gener)
+    void UpdateGenerator(Generator generator)
     {
         // Each generator counts only once; the fifth distinct one unlocks the exit.
-        if (!activGenerator.Contains(gener))
+        if (!activeGenerators.Contains(generator))
         {
-            activGenerator.Add(gener);
+            activeGenerators.Add(generator);
             ActiveGeneratorCount++;
             if (ActiveGeneratorCount == FinishGeneratorStatus)
             {

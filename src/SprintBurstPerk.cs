@@ -9,7 +9,7 @@ public class SprintBurstPerk : ActivePerk
     [SerializeField]
     private float cooldown;
 
-    private float defoultRunSpeed;
+    private float defaultRunSpeed;
     private float upgradeRunSpeed;
 
     public override float ActiveTime { get { return time; } }
@@ -23,13 +23,13 @@ public class SprintBurstPerk : ActivePerk
 
     protected override void EndActiveAction()
     {
-        MoveController.Mine.runSpeed = defoultRunSpeed;
+        MoveController.Mine.runSpeed = defaultRunSpeed;
     }
 
     protected override void Init()
     {
-        defoultRunSpeed = MoveController.Mine.runSpeed;
-        upgradeRunSpeed = defoultRunSpeed * 1.5f;
+        defaultRunSpeed = MoveController.Mine.runSpeed;
+        upgradeRunSpeed = defaultRunSpeed * 1.5f;
     }
 
     protected override void ActiveAction()
