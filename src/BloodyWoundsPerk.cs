@@ -43,12 +43,12 @@ public class BloodyWoundsPerk : PassivePerk
 
     void UpdateSurvState(Survivor survivor)
     {
-        FootprintController fc = survivor.GetComponent<FootprintController>();
-        if (!times.ContainsKey(fc))
-            times.Add(fc, fc.ShadowTime);
+        FootprintController footprintController = survivor.GetComponent<FootprintController>();
+        if (!times.ContainsKey(footprintController))
+            times.Add(footprintController, footprintController.ShadowTime);
         if (survivor.State == SurvivorState.Wounded)
-            fc.ShadowTime = (1f + BloodBonusPercent / 100f ) * times[fc];
+            footprintController.ShadowTime = (1f + BloodBonusPercent / 100f ) * times[footprintController];
         else
-            fc.ShadowTime = times[fc];
+            footprintController.ShadowTime = times[footprintController];
     }
 }

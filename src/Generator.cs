@@ -68,12 +68,12 @@ public class Generator : Photon.MonoBehaviour
     [PunRPC]
     void AddProgressRPC(float value)
     {
-        var s = _progress + value;
+        var newProgress = _progress + value;
 
-        if(s == FullProgress && _progress < FullProgress)
+        if(newProgress == FullProgress && _progress < FullProgress)
             Activate();
 
-        _progress = s;
+        _progress = newProgress;
     }
 
     #endregion

@@ -57,21 +57,21 @@ public class ISeeYouPerk : PassivePerk
         }
     }
 
-    void XRayOn(Survivor sur1, Survivor sur2)
+    void XRayOn(Survivor healer, Survivor patient)
     {
-        list.Add(sur1.GetComponent<XRayObject>());
-        list.Add(sur2.GetComponent<XRayObject>());
+        list.Add(healer.GetComponent<XRayObject>());
+        list.Add(patient.GetComponent<XRayObject>());
     }
     void XRayOn(Survivor sur)
     {
         list.Add(sur.GetComponent<XRayObject>());
     }
-    void XRayOff(Survivor sur1, Survivor sur2)
+    void XRayOff(Survivor healer, Survivor patient)
     {
-        sur1.GetComponent<XRayObject>().Deactivate();
-        sur2.GetComponent<XRayObject>().Deactivate();
-        list.Remove(sur1.GetComponent<XRayObject>());
-        list.Remove(sur2.GetComponent<XRayObject>());
+        healer.GetComponent<XRayObject>().Deactivate();
+        patient.GetComponent<XRayObject>().Deactivate();
+        list.Remove(healer.GetComponent<XRayObject>());
+        list.Remove(patient.GetComponent<XRayObject>());
     }
     void XRayOff(Survivor sur)
     {

@@ -21,15 +21,15 @@ public class LeaderPerk : PassivePerk
     protected override void Init()
     {
         GeneratorRepairObject repair;
-        var gallows = GameObject.FindGameObjectsWithTag("Generator");
-        foreach (var item in gallows)
+        var generators = GameObject.FindGameObjectsWithTag("Generator");
+        foreach (var item in generators)
         {
             repair = item.GetComponent<ActivatableManager>().GetActivable<GeneratorRepairObject>();
 
-            float[] progresArr = repair.Bonuses;
-            for (int i = 1; i < progresArr.Length; ++i)
+            float[] bonuses = repair.Bonuses;
+            for (int i = 1; i < bonuses.Length; ++i)
             {
-                progresArr[i] *= (1 + Bonus / 100);
+                bonuses[i] *= (1 + Bonus / 100);
             }
         }
     }

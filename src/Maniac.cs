@@ -120,10 +120,10 @@ public class Maniac : User
     public void GeneratorBreak()
     {
         GameObject[] generators = GameObject.FindGameObjectsWithTag("Generator");
-        GameObject generat = UnityUtility.GetNearest(transform.position, generators);
-        if (generat != null)
+        GameObject generator = UnityUtility.GetNearest(transform.position, generators);
+        if (generator != null)
         {
-            generat.GetComponent<Generator>().Progress -= BreakForce;
+            generator.GetComponent<Generator>().Progress -= BreakForce;
             CoinSystem.AddPrizeBonus(5, 0);
         }
     }
@@ -159,8 +159,8 @@ public class Maniac : User
 
     protected virtual void OnTriggerEnter(Collider other)
     {
-        Survivor[] curr = other.GetComponents<Survivor>();
-        foreach(Survivor surv in curr)
+        Survivor[] otherSurvivors = other.GetComponents<Survivor>();
+        foreach(Survivor surv in otherSurvivors)
         if (!survivors.Contains(surv))
         {
             survivors.Add(surv);
@@ -169,8 +169,8 @@ public class Maniac : User
 
     protected virtual void OnTriggerExit(Collider other)
     {
-        Survivor[] curr = other.GetComponents<Survivor>();
-        foreach (Survivor surv in curr)
+        Survivor[] otherSurvivors = other.GetComponents<Survivor>();
+        foreach (Survivor surv in otherSurvivors)
             if (survivors.Contains(surv))
             {
                 survivors.Remove(surv);

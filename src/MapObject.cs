@@ -42,16 +42,16 @@ public class MapObject : Photon.MonoBehaviour
             numbers[i] = -1;
         }
 
-        int temp = -1;
+        int number = -1;
         for (int i = 0; i < Count; i++)
         {
-            temp = Random.Range(0, Positions.Length - i);
-            while (numbers.Contains(temp))
+            number = Random.Range(0, Positions.Length - i);
+            while (numbers.Contains(number))
             {
-                temp++;
+                number++;
             }
 
-            numbers[i] = temp;
+            numbers[i] = number;
             if (PhotonNetwork.isMasterClient)
             {
                 PhotonNetwork.Instantiate(PrefabPath + "/" + Prefab.name, Positions[numbers[i]].position, Positions[numbers[i]].rotation, 0, new object[0]);

@@ -303,22 +303,20 @@ public class MoveController : Photon.MonoBehaviour
 
 	private void Update()
 	{
-		bool eu = true;
 		// When canControl is false, input is not read, and FixedUpdate keeps using the last stored
 		// input values.
 		if (!canControl)
 		{
 			return;
 		}
-		bool a = PlayerInput.UseMobileInput;
-		if (!a)
+		if (!PlayerInput.UseMobileInput)
 		{
 			inputX = Input.GetAxis("Horizontal");
 			inputZ = Input.GetAxis("Vertical");
 			crouch = Input.GetKey(crouchKey);
 			run = Input.GetKey(runKey);
 			act = Input.GetKey(actKey);
-		} else if (a == eu) {
+		} else {
 			// On mobile, holding run while allowed and not crouching forces full forward input
 			// (runState 1 replaces z); otherwise z comes from the move stick.
 			runState = ((!PlayerInput.Run() || !CanRun || isCrouching) ? 0 : 1);
@@ -538,15 +536,15 @@ public class MoveController : Photon.MonoBehaviour
         StartCoroutine("ScreenDestination", target);
     }
 	
-	private System.Collections.IEnumerator ScreenDestination(Vector3 screenDistance)
+	private System.Collections.IEnumerator ScreenDestination(Vector3 target)
 	{
 		// Turns only about the vertical axis, with pitch and roll zeroed, slerping from the
 		// current yaw to the yaw that faces the target over totalTime seconds.
-		Vector3 diraction = screenDistance - transform.position;
+		Vector3 direction = target - transform.position;
 		Vector3 begin = transform.rotation.eulerAngles;
 		begin.x = 0;
 		begin.z = 0;
-		Vector3 end = Quaternion.LookRotation(diraction).eulerAngles;
+		Vector3 end = Quaternion.LookRotation(direction).eulerAngles;
 		end.x = 0;
 		end.z = 0;
 		Quaternion beginRotate = Quaternion.Euler(begin);

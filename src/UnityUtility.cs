@@ -92,14 +92,14 @@ public static class UnityUtility
             return Vector3.positiveInfinity;
         Vector3 nearestObject = objectList[0];
 
-        float summ = Vector3.Distance(nearestObject, targetPosition);
+        float sum = Vector3.Distance(nearestObject, targetPosition);
 
         for (int i = 1; i < objectList.Count; i++)
         {
             float newSum = Vector3.Distance(objectList[i], targetPosition);
-            if (newSum < summ)
+            if (newSum < sum)
             {
-                summ = newSum;
+                sum = newSum;
                 nearestObject = objectList[i];
             }
         }

@@ -114,13 +114,13 @@ public class XRayObject : MonoBehaviour {
             revertLayer = gameObject.layer;
             // Layer is a bitmask but GameObject.layer needs an index, so the highest set bit is
             // taken with log base 2; e.g. a mask of 256 gives layer 8.
-            int lohLayer = Mathf.FloorToInt(Mathf.Log(Layer.value, 2));
+            int layerIndex = Mathf.FloorToInt(Mathf.Log(Layer.value, 2));
             foreach (var comboOutliner in multiOutline.ComboOutliners)
             {
-                foreach (var renderer1 in comboOutliner.Renderers)
+                foreach (var renderer in comboOutliner.Renderers)
                 {
-                    renderer1.gameObject.layer = 
-                        lohLayer;
+                    renderer.gameObject.layer = 
+                        layerIndex;
                 }
             }
             multiOutline.Activate();
@@ -135,9 +135,9 @@ public class XRayObject : MonoBehaviour {
             XRayCamera.Instance.camera.enabled = list.Exists(x => x != this && x.isActivate);
             foreach (var comboOutliner in multiOutline.ComboOutliners)
             {
-                foreach (var renderer1 in comboOutliner.Renderers)
+                foreach (var renderer in comboOutliner.Renderers)
                 {
-                    renderer1.gameObject.layer = revertLayer;
+                    renderer.gameObject.layer = revertLayer;
                 }
             }
             multiOutline.Deactivate();
