@@ -84,7 +84,7 @@ public class ActivatableManager : Photon.MonoBehaviour
     internal void StartActivateRPC(int ID, int userID)
     {
         if (!IsValidID(ID)) return;
-        Activatables[ID].activators.Add((User.GetUser(userID).GetComponent<ActivatorManager>().activeActivator as IActivator));
+        Activatables[ID].activators.Add(User.GetUser(userID).GetComponent<ActivatorManager>().activeActivator);
     }
 
     public void StopActivate(ActivatableObject activable, IActivator activator)
@@ -101,7 +101,7 @@ public class ActivatableManager : Photon.MonoBehaviour
     internal void StopActivateRPC(int ID, int userID)
     {
         if (!IsValidID(ID)) return;
-        Activatables[ID].activators.Remove((User.GetUser(userID).GetComponent<ActivatorManager>().activeActivator as IActivator));
+        Activatables[ID].activators.Remove(User.GetUser(userID).GetComponent<ActivatorManager>().activeActivator);
     }
 
     public void SkillCheck(ActivatableObject activable, Validate value)

@@ -10,7 +10,7 @@ public class Client : PhotonSingleton<Client>
 {
     private const string GameVersion = "1.0";
     private const byte MaxPlayers = 5;
-    private const float TickTime = 5;
+    internal const float TickTime = 5;
 
     public static bool StartTick { get; private set; }
     public static float TickCount { get; private set; }

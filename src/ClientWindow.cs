@@ -55,7 +55,7 @@ public class ClientWindow : Window
             {
                 InfoText.text = Translator.Translate(MatchStart);
                 // Counts down from five; e.g. a TickCount of 1.2 gives Ceil(3.8) = 4.
-                TickText.text = ((int)Mathf.Ceil(5 - Client.TickCount)).ToString();
+                TickText.text = ((int)Mathf.Ceil(Client.TickTime - Client.TickCount)).ToString();
             }
             else
             {

@@ -122,7 +122,7 @@ public class HangUpHelpObject : ActivatableObject
 
     public override bool CanActivate(IActivator user)
     {
-        if (user is ActivatorObject && (user as ActivatorObject).Manager.gameObject == survivor.gameObject)
+        if (user is ActivatorObject && user.Manager.gameObject == survivor.gameObject)
         {
             return false;
         }

@@ -125,7 +125,7 @@ public class HealableObject : ActivatableObject
 
     public override bool CanActivate(IActivator user)
     {
-        if (user is ActivatorObject && (user as ActivatorObject).Manager.gameObject == survivor.gameObject)
+        if (user is ActivatorObject && user.Manager.gameObject == survivor.gameObject)
         {
             return false;
         }

@@ -31,7 +31,7 @@ public class Maniac : User
         {
             return 
                 Activator.Target != null &&
-                (survivors.Count == 0 || (Activator.Target as ActivatableObject).Manager.GetComponent<Survivor>() != null);
+                (survivors.Count == 0 || Activator.Target.Manager.GetComponent<Survivor>() != null);
         }
     }
 

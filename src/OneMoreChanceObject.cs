@@ -141,7 +141,7 @@ public class OneMoreChanceObject : ActivatableObject
 
     public override bool CanActivate(IActivator user)
     {
-        if (!(user is ActivatorObject) || (user as ActivatorObject).Manager.gameObject != survivor.gameObject)
+        if (!(user is ActivatorObject) || user.Manager.gameObject != survivor.gameObject)
         {
             return false;
         }
