@@ -59,8 +59,8 @@ public class LastManStandingPerk : PassivePerk
             }
         }
 
-        var gallows = GameObject.FindGameObjectsWithTag("DoorLever");
-        foreach (var item in gallows)
+        var leverObjects = GameObject.FindGameObjectsWithTag("DoorLever");
+        foreach (var item in leverObjects)
         {
             doorLever = item.GetComponent<ActivatableManager>().GetActivable<DoorLeverObject>();
             if (doorLever != null)

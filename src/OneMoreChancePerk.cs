@@ -22,15 +22,15 @@ public class OneMoreChancePerk : ActivePerk
         if (!survivor.Activator.activeActivator.IsActivating)
         {
             OneMoreChanceObject.OneMoreChance = true;
-            survivor.Activator.activeActivator.OnEndActivate += Function;
+            survivor.Activator.activeActivator.OnEndActivate += EndChance;
             survivor.Activator.StartActivate();
         }
     }
 
-    private void Function(IActivatable activatable)
+    private void EndChance(IActivatable activatable)
     {
         OneMoreChanceObject.OneMoreChance = false;
-        survivor.Activator.activeActivator.OnEndActivate -= Function;
+        survivor.Activator.activeActivator.OnEndActivate -= EndChance;
     }
 
     protected override void EndActiveAction()

@@ -14,8 +14,8 @@ public abstract class Perk : ScriptableObject
     private float activeCooldown;
     private float passiveCooldown;
     //Временной счетчик
-    private float activing;
-    private float passiving;
+    private float activeElapsed;
+    private float passiveElapsed;
 
     public bool CanActivateCooldown { get; private set; }
     public bool IsActivate { get; private set; }
@@ -62,8 +62,8 @@ public abstract class Perk : ScriptableObject
 
         activeCooldown = 0f;
         passiveCooldown = 0f;
-        activing = 0f;
-        passiving = 0f;
+        activeElapsed = 0f;
+        passiveElapsed = 0f;
 
         if (ActiveCooldownTime > 0f)
             activeCooldown = ActiveCooldownTime;
@@ -84,8 +84,8 @@ public abstract class Perk : ScriptableObject
                 ActiveAction();
                 if (ActiveTime >= 0f)
                 {
-                    activing += Time.deltaTime;
-                    if (activing > ActiveTime)
+                    activeElapsed += Time.deltaTime;
+                    if (activeElapsed > ActiveTime)
                     {
                         IsActivate = false;
                         EndActiveAction();
@@ -105,8 +105,8 @@ public abstract class Perk : ScriptableObject
             PassiveAction();
             if (PassiveTime >= 0f)
             {
-                passiving += Time.deltaTime;
-                if (passiving > PassiveTime)
+                passiveElapsed += Time.deltaTime;
+                if (passiveElapsed > PassiveTime)
                 {
                     IsPassive = false;
                     EndPassiveAction();
@@ -128,7 +128,7 @@ public abstract class Perk : ScriptableObject
         {
             IsPassive = true;
             CanPassiveCooldown = false;
-            passiving = 0f;
+            passiveElapsed = 0f;
             passiveCooldown = 0f;
             if (PassiveCharge >= 0)
                 passiveCharge--;
@@ -142,7 +142,7 @@ public abstract class Perk : ScriptableObject
         {
             IsActivate = true;
             CanActivateCooldown = false;
-            activing = 0f;
+            activeElapsed = 0f;
             activeCooldown = 0f;
             if (ActiveCharge > 0)
                 activeCharge--;

@@ -164,7 +164,7 @@ public class PersonWindow : Window
             }
         }
 
-        PersonInfo info = new PersonInfo();
+        PersonInfo info;
         activeNumber = numberSkin;
         if (activeObj != null)
         {

@@ -19,15 +19,15 @@ public class SelfCarePerk : ActivePerk
         if (!survivor.Activator.activeActivator.IsActivating)
         {
             HealSelfObject.CanHealSelf = true;
-            survivor.Activator.activeActivator.OnEndActivate += Function;
+            survivor.Activator.activeActivator.OnEndActivate += EndHealSelf;
             survivor.Activator.StartActivate();
         }
     }
 
-    private void Function(IActivatable activatable)
+    private void EndHealSelf(IActivatable activatable)
     {
         HealSelfObject.CanHealSelf = false;
-        survivor.Activator.activeActivator.OnEndActivate -= Function;
+        survivor.Activator.activeActivator.OnEndActivate -= EndHealSelf;
         survivor.Activator.activeActivator.targets.Add(healSelfObject);
     }
 
