@@ -20,30 +20,30 @@ public struct PersonInfo
     public PerkSystem perks;
     public bool Open;
 
-    private GameObject _gameprefabCash;
+    private GameObject _gamePrefabCache;
 
     public GameObject GamePrefab
     {
         get
         {
-            if (_gameprefabCash == null)
+            if (_gamePrefabCache == null)
             {
-                _gameprefabCash = Resources.Load<GameObject>(GamePrefabPath);
+                _gamePrefabCache = Resources.Load<GameObject>(GamePrefabPath);
             }
-            return _gameprefabCash;
+            return _gamePrefabCache;
         }
     }
 
-    private GameObject _modelPrefabCash;
+    private GameObject _modelPrefabCache;
     public GameObject ModelPrefab
     {
         get
         {
-            if (_modelPrefabCash == null)
+            if (_modelPrefabCache == null)
             {
-                _modelPrefabCash = Resources.Load<GameObject>(ModelPrefabPath);
+                _modelPrefabCache = Resources.Load<GameObject>(ModelPrefabPath);
             }
-            return _modelPrefabCash;
+            return _modelPrefabCache;
         }
     }
 }

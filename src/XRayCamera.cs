@@ -16,13 +16,13 @@ public class XRayCamera : Photon.MonoBehaviour {
             if (_instance == null)
             {
                 var objects = FindObjectsOfType<XRayCamera>();
-                foreach (var xRayObject in objects)
+                foreach (var xRayCamera in objects)
                 {
                     // Skips cameras owned by others in a room; because the loop does not stop
                     // early, the last qualifying camera found is kept.
-                    if(!xRayObject.photonView.isMine && PhotonNetwork.inRoom)
+                    if(!xRayCamera.photonView.isMine && PhotonNetwork.inRoom)
                         continue;
-                    _instance = xRayObject;
+                    _instance = xRayCamera;
                 }
             }
             return _instance;
