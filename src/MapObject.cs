@@ -77,7 +77,7 @@ public class MapObject : Photon.MonoBehaviour
         GameObject obj = null;
         for (int i = 0; i < Positions.Length; i++)
         {
-            obj = Instantiate(Prefab) as GameObject;
+            obj = Instantiate(Prefab);
             obj.transform.SetParent(Positions[i]);
             obj.transform.localPosition = Vector3.zero;
             obj.transform.localRotation = Quaternion.identity;

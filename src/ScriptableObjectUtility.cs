@@ -10,9 +10,7 @@ public static class ScriptableObjectUtility
 {
     public static T CreateAsset<T>() where T : ScriptableObject
     {
-        T asset = ScriptableObject.CreateInstance<T>();
-
-        return asset;
+        return ScriptableObject.CreateInstance<T>();
     }
 
     public static T GetAsset<T>(string path) where T : ScriptableObject
@@ -22,14 +20,12 @@ public static class ScriptableObjectUtility
 
     public static T GetAsset<T>(string path, string nameAsset) where T : ScriptableObject
     {
-        T asset = Object.FindObjectOfType<T>();
-        return asset;
+        return Object.FindObjectOfType<T>();
     }
 
     public static IEnumerable<T> GetAssets<T>(string path) where T : ScriptableObject
     {
-        var objects = Object.FindObjectsOfType<T>();
-        return objects;
+        return Object.FindObjectsOfType<T>();
     }
 
     private static string ProcessPath(string path)

@@ -15,13 +15,13 @@ public class SyncStartObjects : MonoBehaviour
         {
             list.AddRange(item.GetComponents<Behaviour>());
         }
-        foreach (var l in list)
+        foreach (var behaviour in list)
         {
-            l.enabled = false;
+            behaviour.enabled = false;
         }
-        foreach (var l in GameObjects)
+        foreach (var item in GameObjects)
         {
-            l.SetActive(false);
+            item.SetActive(false);
         }
         StartCoroutine("LoadUser");
     }
