@@ -77,17 +77,17 @@ public class RoleController : Singleton<RoleController>
         }
     }
 
-    List<Survivor>  deadStatus = new List<Survivor>();
+    List<Survivor>  deadSurvivors = new List<Survivor>();
 
     void UpdateState(Survivor surv)
     {
         // The list stops a survivor from being counted twice. In a room the win is scheduled 2
         // seconds later when the dead count equals the room's maximum minus one, e.g. 4 dead when
         // the maximum is 5.
-        if (surv.State == SurvivorState.Dead && !deadStatus.Contains(surv))
+        if (surv.State == SurvivorState.Dead && !deadSurvivors.Contains(surv))
         {
-            deadStatus.Add(surv);
-            if (PhotonNetwork.inRoom && deadStatus.Count == (PhotonNetwork.room.MaxPlayers - 1))
+            deadSurvivors.Add(surv);
+            if (PhotonNetwork.inRoom && deadSurvivors.Count == (PhotonNetwork.room.MaxPlayers - 1))
             {
                 Invoke("ManiacWin", 2);
             }
@@ -103,19 +103,19 @@ public class RoleController : Singleton<RoleController>
     bool AllPlayerOff()
     {
         // Starts true and ANDs in each survivor's state, so with no survivors it returns true.
-        bool lower = true;
+        bool allOff = true;
         foreach (User user in User.All)
         {
             if(user!=null && user is Survivor)
             {
                 SurvivorState current = (user as Survivor).State;
-                lower &= (current == SurvivorState.Dead ||
+                allOff &= (current == SurvivorState.Dead ||
                          current == SurvivorState.Helpless ||
                          current == SurvivorState.Disconnect || 
                          current == SurvivorState.Free );
             }
         }
-        return lower;
+        return allOff;
     }
 
     List<Generator> activeGenerators = new List<Generator>();
